@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Effect applied to a dialog character: none or shake.
+/// </summary>
+public enum DialogCharacterEffect
+{
+    none, shake
+}
