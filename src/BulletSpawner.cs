@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-public interface IWeapon {
-	void Shoot (BulletSpawner tess);
-	void Pause(bool state);
-}
 [Serializable]
 public class ShootSpec {
 	

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public interface IWeapon
 {
+    void Shoot(BulletSpawner tess);
+
     /// <summary>
     /// Pauses the weapon when state is true and resumes it otherwise.
     /// </summary>

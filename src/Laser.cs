@@ -44,6 +44,9 @@ public class Laser : MonoBehaviour, IWeapon {
 
     }
 
+    public void Shoot(BulletSpawner tess) {
+    }
+
     /// <summary>
     /// Pause(true) hides the beam and stops its raycasts.
     /// </summary>
