@@ -26,9 +26,7 @@ public class DestroyBySeconds : MonoBehaviour
 		}
 		else if (!deactivateOnly)
 		{
-			// Destroy takes delay again, so the object disappears about twice delay after being
-			// enabled.
-			Object.Destroy(base.gameObject, delay);
+			Object.Destroy(base.gameObject);
 		}
 		else
 		{
