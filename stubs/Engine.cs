@@ -989,9 +989,9 @@ namespace UnityEngine
 					f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
 				else if (IsList(t))
 					f.SetValue(o, Activator.CreateInstance(t));
-				else if (PlainSerializable(t) && !t.IsAbstract && !t.IsInterface && t.GetConstructor(Type.EmptyTypes) != null)
+				else if (PlainSerializable(t) && !t.IsAbstract && !t.IsInterface)
 				{
-					object n = Activator.CreateInstance(t);
+					object n = New(t);
 					FillDefaults(n, null, depth + 1);
 					f.SetValue(o, n);
 				}
@@ -1034,11 +1034,20 @@ namespace UnityEngine
 			}
 			if (t.IsDefined(typeof(SerializableAttribute), false))
 			{
-				object copy = Activator.CreateInstance(t, true);
+				object copy = New(t);
 				CopyFields(v, copy, null, map, odin, depth + 1);
 				return copy;
 			}
 			return odin ? v : null;
+		}
+
+		/// <summary>Runs a constructor that needs no arguments (all optional ones taking their defaults).</summary>
+		static object New(Type t)
+		{
+			if (t.IsValueType)
+				return Activator.CreateInstance(t);
+			ConstructorInfo c = t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(k => k.GetParameters().All(p => p.IsOptional));
+			return c != null ? c.Invoke(c.GetParameters().Select(p => p.DefaultValue).ToArray()) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		static void CopyFields(object from, object to, Type stop, Dictionary<object, object> map, bool odin, int depth)
