@@ -126,6 +126,17 @@ namespace UnityEngine
 		public bool activeSelf { get { return m_Active; } }
 		public bool activeInHierarchy { get { return m_Active && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
 		public bool CompareTag(string t) { return tag == t; }
+		/// <summary>Active in its scene, or, for a prefab, within the prefab itself.</summary>
+		bool activeInPrefabOrScene
+		{
+			get
+			{
+				for (Transform t = m_Transform; t != null && t.m_GameObject != Engine.prefabRoot; t = t.m_Parent)
+					if (!t.m_GameObject.m_Active)
+						return false;
+				return true;
+			}
+		}
 
 		public void SetActive(bool value)
 		{
@@ -169,7 +180,7 @@ namespace UnityEngine
 		}
 		static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
 		{
-			if (!includeInactive && !go.activeInHierarchy)
+			if (!includeInactive && !go.activeInPrefabOrScene)
 				return;
 			list.AddRange(go.GetComponents<T>());
 			foreach (Transform child in go.m_Transform.m_Children.ToArray())
@@ -615,7 +626,7 @@ namespace UnityEngine
 		internal static string activeScene = "";
 		internal static AsyncOperation pendingLoad;
 		static float fixedAccumulator;
-		static GameObject prefabRoot;
+		internal static GameObject prefabRoot;
 
 		internal class PendingInvoke
 		{
