@@ -277,7 +277,7 @@ public class BossController : EnemyController
         }
         yield return new WaitUntil(() => ready);
         PlayerController.instance.PauseShoot(false);
-        shootHelper.bulletSpawner = phases[currentPhase].GetComponentsInChildren<BulletSpawner>();
+        shootHelper.bulletSpawner = phases[currentPhase].GetComponentsInChildren<BulletSpawner>(true);
         yield return new WaitForSeconds(2.5f);
         if(currentPhase == 0)
         {
