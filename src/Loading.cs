@@ -9,14 +9,8 @@ public class Loading : MonoBehaviour {
     public SpriteSheet spriteSheet;
     public string[] tipsList;
     public float dotsDelay = 0.5f;
-    /// <summary>
-    /// Dots start once, in Awake.
-    /// </summary>
-    private void Awake() {
-        StartCoroutine(Dots());
-    }
-
     void OnEnable() {
+        StartCoroutine(Dots());
         // Each enable picks a random animation and tip. The int Random.Range max is exclusive, so
         // any index is valid.
         spriteSheet.Play(spriteSheet.animations[Random.Range(0, spriteSheet.animations.Length)].name);
