@@ -69,6 +69,16 @@ static class B
 		return Go(name, Engine.PrefabRoot);
 	}
 
+	/// <summary>A world object with a SpriteRenderer showing a placeholder of its name; a prefab unless a parent is given.</summary>
+	public static GameObject SpriteObject(string name, Transform parent = null, string tag = null)
+	{
+		GameObject go = Go(name, parent ?? Engine.PrefabRoot);
+		go.AddComponent<SpriteRenderer>().sprite = Sprite(name);
+		if (tag != null)
+			go.tag = tag;
+		return go;
+	}
+
 	public static Text Text(string name, Transform parent, string content = "")
 	{
 		Text text = Ui(name, parent).AddComponent<Text>();

@@ -231,18 +231,9 @@ static class MainScene
 		return w;
 	}
 
-	static GameObject Sprite(string name, Transform parent = null, string tag = null)
-	{
-		GameObject go = B.Go(name, parent ?? Engine.PrefabRoot);
-		go.AddComponent<SpriteRenderer>().sprite = B.Sprite(name);
-		if (tag != null)
-			go.tag = tag;
-		return go;
-	}
-
 	static GameObject Effect(string name, bool pooled, float delay)
 	{
-		GameObject go = Sprite(name);
+		GameObject go = B.SpriteObject(name);
 		DestroyBySeconds d = go.AddComponent<DestroyBySeconds>();
 		d.pooled = pooled;
 		d.delay = delay;
@@ -258,7 +249,7 @@ static class MainScene
 
 	static PowerUp Pickup(string name, float power, float skill, int crystals)
 	{
-		GameObject go = Sprite(name);
+		GameObject go = B.SpriteObject(name);
 		Circle(go, 0.2f);
 		PowerUp p = go.AddComponent<PowerUp>();
 		p.rb = go.AddComponent<Rigidbody2D>();
@@ -272,7 +263,7 @@ static class MainScene
 
 	static BulletController Bullet(string name, bool trail)
 	{
-		GameObject go = Sprite(name, null, "Bullet/Player");
+		GameObject go = B.SpriteObject(name, null, "Bullet/Player");
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 		Circle(go, 0.15f);
 		go.AddComponent<Damage>().damageValue = 1;
@@ -318,7 +309,7 @@ static class MainScene
 				Spawner(level, bullet, 0, 1, 0);
 			else if (lasers)
 			{
-				GameObject l = Sprite("Laser", level);
+				GameObject l = B.SpriteObject("Laser", level);
 				l.GetComponent<SpriteRenderer>().size = new Vector2(0.2f, 0);
 				Laser laser = l.AddComponent<Laser>();
 				laser.targetLayerMask = 1 << EnemyLayer;
@@ -387,7 +378,7 @@ static class MainScene
 		maoSkill.gameObject.AddComponent<LineRenderer>().widthMultiplier = 1;
 		maoSkill.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
 		SkillMao mao = maoSkill.gameObject.AddComponent<SkillMao>();
-		mao.laserImpact = Sprite("Laser Impact", maoSkill.transform);
+		mao.laserImpact = B.SpriteObject("Laser Impact", maoSkill.transform);
 
 		DestroyBySeconds mikanSkill = Skill("Mikan Skill", 2.5f);
 		for (int i = 0; i < 4; i++)
@@ -396,7 +387,7 @@ static class MainScene
 			t.transform.localPosition = new Vector3(i - 1.5f, 3 - Mathf.Abs(i - 1.5f), 0);
 			t.AddComponent<TargetMovement>().speed = 10;
 		}
-		GameObject missile = Sprite("Mikan Missile");
+		GameObject missile = B.SpriteObject("Mikan Missile");
 		MovePattern mp = missile.AddComponent<MovePattern>();
 		mp.rb = missile.AddComponent<Rigidbody2D>();
 		mp.speed = 10;
@@ -417,7 +408,7 @@ static class MainScene
 			Sprite[] portraits = new Sprite[Skins];
 			for (int s = 0; s < Skins; s++)
 			{
-				bodies[s] = Sprite(n + " Skin " + s);
+				bodies[s] = B.SpriteObject(n + " Skin " + s);
 				portraits[s] = B.Sprite(n + " Portrait " + s);
 			}
 			GameObject cut = B.Ui(n + " Cut In", Engine.PrefabRoot);

@@ -125,18 +125,9 @@ static class Stages
 		return stages;
 	}
 
-	static GameObject Sprite(string name, Transform parent = null, string tag = null)
-	{
-		GameObject go = B.Go(name, parent ?? Engine.PrefabRoot);
-		go.AddComponent<SpriteRenderer>().sprite = B.Sprite(name);
-		if (tag != null)
-			go.tag = tag;
-		return go;
-	}
-
 	static GameObject Effect(string name, float delay)
 	{
-		GameObject go = Sprite(name);
+		GameObject go = B.SpriteObject(name);
 		go.AddComponent<DestroyBySeconds>().delay = delay;
 		return go;
 	}
@@ -144,7 +135,7 @@ static class Stages
 	// Enemy bullet: no collider (CheckCol tests the player), except the trail bullet whose collider follows its trail.
 	static BulletController Bullet(string name, bool withTrail, Transform parent = null)
 	{
-		GameObject go = Sprite(name, parent, "Bullet/Enemy");
+		GameObject go = B.SpriteObject(name, parent, "Bullet/Enemy");
 		MovePattern mp = go.AddComponent<MovePattern>();
 		mp.rb = go.AddComponent<Rigidbody2D>();
 		BulletController b = go.AddComponent<BulletController>();
@@ -181,7 +172,7 @@ static class Stages
 
 	static EnemyController Enemy(string name, int hp, int score, float speed, bool circle = false)
 	{
-		GameObject go = Sprite(name, null, "Enemy");
+		GameObject go = B.SpriteObject(name, null, "Enemy");
 		go.layer = MainScene.EnemyLayer;
 		go.GetComponent<SpriteRenderer>().material = new Material(name);
 		Collider2D col;
@@ -249,7 +240,7 @@ static class Stages
 		Image health = B.Image("Health", bar, B.Sprite("Boss Health"));
 		health.gameObject.SetActive(false);
 
-		GameObject body = Sprite("Boss Body", boss, "Enemy");
+		GameObject body = B.SpriteObject("Boss Body", boss, "Enemy");
 		body.transform.localPosition = new Vector3(0, 2.5f, 0);
 		body.layer = MainScene.EnemyLayer;
 		body.GetComponent<SpriteRenderer>().material = new Material("Boss");
@@ -267,8 +258,8 @@ static class Stages
 		GameObject rune = B.Go("Magic Rune", body.transform);
 		rune.AddComponent<Rotating>();
 		StartTransition runeT = rune.AddComponent<StartTransition>();
-		Sprite("Rune Outer", rune.transform);
-		Sprite("Rune Inner", rune.transform);
+		B.SpriteObject("Rune Outer", rune.transform);
+		B.SpriteObject("Rune Inner", rune.transform);
 
 		GameObject cut = B.Ui("Boss Cut In", Engine.PrefabRoot);
 		cut.AddComponent<Animator>();
@@ -311,7 +302,7 @@ static class Stages
 			ph.gameObject.SetActive(false);
 			phases[p] = ph.gameObject;
 		}
-		GameObject chain = Sprite("Chain", phases[1].transform, "Bullet/Enemy");
+		GameObject chain = B.SpriteObject("Chain", phases[1].transform, "Bullet/Enemy");
 		chain.GetComponent<SpriteRenderer>().size = new Vector2(0.3f, 0);
 		BoxCollider2D chainCol = chain.AddComponent<BoxCollider2D>();
 		chainCol.size = new Vector2(0.25f, 0);
@@ -329,7 +320,7 @@ static class Stages
 		li.delay = 7;
 		RandomActivateChild circle = B.Go("Rune Circle", phases[2].transform).AddComponent<RandomActivateChild>();
 		for (int i = 0; i < 4; i++)
-			Sprite("Orb " + (i + 1), circle.transform).transform.localPosition = Quaternion.Euler(0, 0, i * 90) * Vector3.up;
+			B.SpriteObject("Orb " + (i + 1), circle.transform).transform.localPosition = Quaternion.Euler(0, 0, i * 90) * Vector3.up;
 		circle.gameObject.AddComponent<Rotating>();
 
 		BossController bc = body.AddComponent<BossController>();
