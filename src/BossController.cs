@@ -312,7 +312,7 @@ public class BossController : EnemyController
         yield return new WaitForSeconds(0);
         phases[currentPhase].SetActive(true);
         // This is the phase start time used for the score penalty in Die.
-        lastTime = Time.time;
+        lastTime = Time.timeSinceLevelLoad;
         if (phaseTransitionComplete != null)
             phaseTransitionComplete();
     }

@@ -157,8 +157,14 @@ public class DataStorage : SerializedMonoBehaviour
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
 			binaryFormatter.Binder = new SaveDataBinder();
 			FileStream fileStream = File.Open(Application.persistentDataPath + "/save.dat", FileMode.Open);
-			currentData = (SaveData)binaryFormatter.Deserialize(fileStream);
-			fileStream.Close();
+			try
+			{
+				currentData = (SaveData)binaryFormatter.Deserialize(fileStream);
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 		}
 	}
 

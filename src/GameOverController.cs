@@ -47,7 +47,7 @@ public class GameOverController : MonoBehaviour {
     void OnEnable() {
         countDownSlider.maxValue = countDownDur;
         crystalLeft.text = DataStorage.crystal.ToString();
-        crystalUseButton.GetComponentInChildren<Text>().text = reqCrystal.ToString();
+        crystalUseButton.GetComponentInChildren<Text>(true).text = reqCrystal.ToString();
         countDown = countDownDur;
         continueWindow.SetActive(true);
         // Freezes game time while the window is up.
