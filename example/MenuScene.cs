@@ -34,6 +34,7 @@ static class MenuScene
 
 		Transition stage = StageWindow(touch);
 		menu.stageSelection = stage.gameObject;
+		stage.transform.Find("Stage Back").GetComponent<Button>().onClick.AddListener(panelT.StartTransition);
 		Transition shop = ShopWindow(out Text shopCrystals);
 		Transition chars = CharactersWindow(shop);
 		Transition redeem = RedeemWindow(out Text redeemCrystals);
