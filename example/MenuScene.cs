@@ -35,9 +35,9 @@ static class MenuScene
 		Transition stage = StageWindow(touch);
 		menu.stageSelection = stage.gameObject;
 		stage.transform.Find("Stage Back").GetComponent<Button>().onClick.AddListener(panelT.StartTransition);
-		Transition shop = ShopWindow(out Text shopCrystals);
+		Transition shop = ShopWindow();
 		Transition chars = CharactersWindow(shop);
-		Transition redeem = RedeemWindow(out Text redeemCrystals);
+		Transition redeem = RedeemWindow();
 		Transition options = OptionsWindow();
 		Transition quit = Window("Quit Window", out Transform q);
 		B.Text("Question", q, "Quit the game?");
@@ -46,9 +46,9 @@ static class MenuScene
 
 		Btn("Play", panel.transform, stage.StartTransition);
 		Btn("Characters", panel.transform, chars.StartTransition);
-		Btn("Shop", panel.transform, () => { shopCrystals.text = DataStorage.crystal.ToString(); shop.StartTransition(); });
+		Btn("Shop", panel.transform, shop.StartTransition);
 		Btn("Options", panel.transform, options.StartTransition);
-		Btn("Redeem Code", panel.transform, () => { redeemCrystals.text = DataStorage.crystal.ToString(); redeem.StartTransition(); });
+		Btn("Redeem Code", panel.transform, redeem.StartTransition);
 		Btn("Prologue", panel.transform, () => UIFunctions.GoToScene2("Prologue"));
 		GameObject debug = B.Ui("Debug", panel.transform);
 		DebugMode dm = debug.AddComponent<DebugMode>();
@@ -192,13 +192,13 @@ static class MenuScene
 		return tr;
 	}
 
-	static Transition ShopWindow(out Text crystals)
+	static Transition ShopWindow()
 	{
 		Transition tr = Window("Shop Window", out Transform w);
 		ShopController shop = w.gameObject.AddComponent<ShopController>();
 		B.Sound(w.gameObject, "buy");
 		Purchaser purchaser = shop.purchaser = w.gameObject.AddComponent<Purchaser>();
-		shop.crystalText = crystals = B.Text("Shop Crystals", w);
+		shop.crystalText = B.Text("Shop Crystals", w);
 		string[] ids = { "crystal_100", "crystal_550", "crystal_1200" };
 		int[] amounts = { 100, 550, 1200 };
 		shop.priceTexts = new Text[3];
@@ -215,7 +215,7 @@ static class MenuScene
 		return tr;
 	}
 
-	static Transition RedeemWindow(out Text crystals)
+	static Transition RedeemWindow()
 	{
 		Transition tr = Window("Redeem Window", out Transform w);
 		RedeemCode rc = w.gameObject.AddComponent<RedeemCode>();
@@ -224,7 +224,7 @@ static class MenuScene
 		B.Text("Notice", notif.transform, "You got 250 crystals!");
 		B.Set(rc, "notif", B.Transition(notif));
 		notif.SetActive(false);
-		B.Set(rc, "crystal", crystals = B.Text("Redeem Crystals", w));
+		B.Set(rc, "crystal", B.Text("Redeem Crystals", w));
 		Btn("Redeem", w, rc.SubmitCode);
 		return tr;
 	}

@@ -61,8 +61,11 @@ public class MenuJobTests
 		string first = Harness.Play(dir, """
 			show Version
 			tap "Touch Screen"
+			tap Characters
+			show Crystals
+			key Cancel
+			wait 1
 			tap "Redeem Code"
-			show "Redeem Crystals"
 			type Code GUARDIAN250
 			tap Redeem
 			key Cancel
@@ -74,22 +77,22 @@ public class MenuJobTests
 			wait 1
 			""");
 		Assert.Contains("Unexpected type in save data: UnityEngine.Vector2", first);
-		Assert.Contains("Redeem Crystals text=\"0\"", first);
+		Assert.Contains("Crystals text=\"0\"", first);
 		SaveData saved = Read(dir);
 		Assert.Equal(new[] { "necta", "mikan" }, saved.unlockedCharacters);
 		Assert.False(string.IsNullOrEmpty(saved.lastVersion));
 		Assert.Contains("Version text=\"" + saved.lastVersion + "\"", first);
 		string second = Harness.Play(dir, """
 			tap "Touch Screen"
-			tap Shop
-			show "Shop Crystals"
+			tap Characters
+			show Crystals
 			key Cancel
 			wait 1
 			tap Options
 			show "Options Window"
 			""");
 		Assert.DoesNotContain("Unexpected type", second);
-		Assert.Contains("Shop Crystals text=\"250\"", second);
+		Assert.Contains("Crystals text=\"250\"", second);
 		Assert.Contains("Music value=0.3", second);
 		Assert.Contains("Enhanced Control sprite=Control On", second);
 	}
@@ -221,13 +224,13 @@ public class MenuJobTests
 	[Fact]
 	public void ShopShowsPricesAndTheStoreAnswersUnpaid()
 	{
-		string output = Harness.Play(Ready(), """
+		string dir = Ready();
+		string output = Harness.Play(dir, """
 			tap "Touch Screen"
 			tap Shop
 			show "Shop Window"
 			tap "Buy 100"
 			tap Restore
-			show "Shop Crystals"
 			key Cancel
 			wait 1
 			tap Play
@@ -241,7 +244,7 @@ public class MenuJobTests
 		Assert.Equal(2, Regex.Matches(output, @"Price 100 text=""\$0\.99""(.*\n)*?.*Price 550 text=""\$4\.99""(.*\n)*?.*Price 1200 text=""\$9\.99""").Count);
 		Assert.DoesNotContain("text=\"Loading\"", output);
 		Assert.Contains("OnPurchaseFailed: FAIL. Product: 'crystal_100'", output);
-		Assert.Contains("Shop Crystals text=\"0\"", output);
+		Assert.Equal(0, Read(dir).crystal);
 		Assert.Contains("RestorePurchases FAIL. Not supported on this platform", output);
 	}
 
