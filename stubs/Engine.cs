@@ -321,7 +321,6 @@ namespace UnityEngine
 				co.Stop();
 		}
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, at = Time.time + time }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
 	}
 
 	public class YieldInstruction { }
@@ -423,7 +422,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public int GetSiblingIndex() { return m_Parent == null ? Engine.roots.IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this); }
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetSiblingIndex(int index)
 		{

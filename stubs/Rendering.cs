@@ -39,7 +39,6 @@ namespace UnityEngine
 		public Renderer() { all.Add(this); }
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 
 		/// <summary>This renderer's own copy of its material, made on first use.</summary>
 		public Material material
@@ -117,7 +116,7 @@ namespace UnityEngine
 	{
 		public Vector3[] positions = new Vector3[2];
 		public float widthMultiplier = 1;
-		[SerializeField] float m_StartWidth = 1, m_EndWidth = 1;
+		[SerializeField] float m_StartWidth = 1;
 
 		public int positionCount
 		{
@@ -126,10 +125,8 @@ namespace UnityEngine
 		}
 
 		public float startWidth { get { return m_StartWidth * widthMultiplier; } set { m_StartWidth = widthMultiplier != 0 ? value / widthMultiplier : value; } }
-		public float endWidth { get { return m_EndWidth * widthMultiplier; } set { m_EndWidth = widthMultiplier != 0 ? value / widthMultiplier : value; } }
 
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
 
 	public class TrailRenderer : Renderer
@@ -201,13 +198,10 @@ namespace UnityEngine
 		public float speed = 1;
 		[NonSerialized] public string state;
 		[NonSerialized] public readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-		[NonSerialized] public readonly List<string> triggers = new List<string>();
 
 		public void Play(string stateName) { state = stateName; }
 		public void SetInteger(string name, int value) { integers[name] = value; }
-		public int GetInteger(string name) { int v; integers.TryGetValue(name, out v); return v; }
-		public void SetTrigger(string name) { triggers.Add(name); }
-		public void Rebind() { state = null; integers.Clear(); triggers.Clear(); }
+		public void Rebind() { state = null; integers.Clear(); }
 	}
 
 	public static class Gizmos

@@ -26,7 +26,6 @@ namespace UnityEngine.UI
 	{
 		static Material defaultMaterial;
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		[SerializeField] Material m_Material;
 
 		public Material material
