@@ -116,7 +116,7 @@ namespace UnityEngine
 			m_Transform = rect;
 			foreach (Transform c in rect.m_Children)
 				c.m_Parent = rect;
-			if (old.m_Parent != null)
+			if ((object)old.m_Parent != null)
 				old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rect;
 			old.m_Destroyed = true;
 		}
@@ -124,7 +124,7 @@ namespace UnityEngine
 		public Transform transform { get { return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_Active; } }
-		public bool activeInHierarchy { get { return m_Active && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return m_Active && ((object)m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
 		public bool CompareTag(string t) { return tag == t; }
 		/// <summary>Active in its scene, or, for a prefab, within the prefab itself.</summary>
 		bool activeInPrefabOrScene
@@ -387,17 +387,17 @@ namespace UnityEngine
 		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
+		public Vector3 lossyScale { get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
 		public Vector3 position
 		{
-			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-			set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+			get { return (object)m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+			set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
 		}
 		public Quaternion rotation
 		{
-			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+			get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+			set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -419,13 +419,13 @@ namespace UnityEngine
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value); } }
-		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
+		public Transform root { get { Transform t = this; while ((object)t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetSiblingIndex(int index)
 		{
-			if (m_Parent == null)
+			if ((object)m_Parent == null)
 				return;
 			m_Parent.m_Children.Remove(this);
 			m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
@@ -450,7 +450,7 @@ namespace UnityEngine
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
 			bool was = m_GameObject.activeInHierarchy;
-			if (m_Parent != null)
+			if ((object)m_Parent != null)
 				m_Parent.m_Children.Remove(this);
 			else
 				Engine.roots.Remove(m_GameObject);
@@ -920,13 +920,21 @@ namespace UnityEngine
 				return;
 			if (obj is GameObject go)
 			{
+				// Every message runs before any part counts as destroyed, so OnDestroy still sees
+				// the object whole (SaveTrail takes its trail out of it).
 				bool active = go.activeInHierarchy;
-				foreach (Component c in go.m_Components.ToArray())
-					DestroyComponent(c, active);
+				Component[] components = go.m_Components.ToArray();
+				foreach (Component c in components)
+					Stop(c, active);
+				foreach (Component c in components)
+					if (c.m_Awoken && !c.m_Destroyed)
+						Send(c, "OnDestroy");
+				foreach (Component c in components)
+					c.m_Destroyed = true;
 				foreach (Transform child in go.m_Transform.m_Children.ToArray())
-					if (child.m_Parent == go.m_Transform)
+					if (ReferenceEquals(child.m_Parent, go.m_Transform))
 						DestroyNow(child.m_GameObject);
-				if (go.m_Transform.m_Parent != null)
+				if ((object)go.m_Transform.m_Parent != null)
 					go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
 				else
 					roots.Remove(go);
@@ -943,14 +951,19 @@ namespace UnityEngine
 				obj.m_Destroyed = true;
 		}
 
-		static void DestroyComponent(Component c, bool active)
+		static void Stop(Component c, bool active)
 		{
-			if (c.m_Destroyed)
-				return;
 			if (c is Behaviour b && active)
 				Disable(b);
 			if (c is MonoBehaviour mb)
 				mb.StopAllCoroutines();
+		}
+
+		static void DestroyComponent(Component c, bool active)
+		{
+			if (c.m_Destroyed)
+				return;
+			Stop(c, active);
 			if (c.m_Awoken)
 				Send(c, "OnDestroy");
 			c.m_Destroyed = true;

@@ -145,6 +145,32 @@ public class StageEndJobTests
 	}
 
 	[Fact]
+	public void Job23EffectsOfStages6And7()
+	{
+		string side = "tap Start\nwait 3\ntouch 0 -3\nmove 2.5 -3\nwait 0.5\nrelease\n";
+		string six = Harness.Play(Harness.NewDataFolder(), DebugCode + "tap Play\ntap \"Stage 6\"\n" + side + "tap Invulnerable\nwait 3\n" + Repeat("wait 0.25\nshow \"Stealth(Clone)\"\n", 60));
+		float[][] stealth = Regex.Matches(six, "Stealth\\(Clone\\) pos=\\(([-\\d.]+),([-\\d.]+)\\) sprite=Stealth color=\\(1,1,1,([-\\d.]+)\\)")
+			.Select(m => new[] { 1, 2, 3 }.Select(g => float.Parse(m.Groups[g].Value, CultureInfo.InvariantCulture)).ToArray()).ToArray();
+		Assert.True(stealth.Length > 20);
+		foreach (float[] s in stealth)
+			Assert.Equal(2.5f - Vector2.Distance(new Vector2(s[0], s[1]), new Vector2(2.5f, -3)) / 2.5f, s[2], 0.03f);
+		Assert.Contains(stealth, s => s[2] < 0);
+		Assert.Contains(stealth, s => s[2] > 1.45f);
+		Assert.Contains(stealth, s => s[1] < -6.5f);
+		Assert.Contains("no active object", After(six, "show \"Stealth").Last());
+		string seven = Harness.Play(Harness.NewDataFolder(), DebugCode + "tap Play\ntap \"Stage 7\"\n" + side + "wait 10\n" + Repeat("wait 0.05\nshow \"Enemy Trail Bullet(Clone)\"\nshow Trail\n", 70));
+		string[] bullets = After(seven, "show \"Enemy Trail"), trails = After(seven, "show Trail");
+		Vector2[] pos = bullets.Select(b => Numbers(b, "Bullet\\(Clone\\) pos=\\(([-\\d.]+),").Zip(Numbers(b, "Bullet\\(Clone\\) pos=\\([-\\d.]+,([-\\d.]+)\\)"), (x, y) => new Vector2(x, y)).FirstOrDefault()).ToArray();
+		string seq = string.Concat(bullets.Select((b, i) => !b.Contains("no active") ? "b" : trails[i].Contains("no active") ? "." : "t"));
+		int hit = Enumerable.Range(1, pos.Length - 1).First(i => seq[i - 1] == 'b' && seq[i] == 'b' && pos[i].y > pos[i - 1].y + 0.1f && pos[i - 1].y > -4) - 1;
+		Assert.InRange(Vector2.Distance(pos[hit], new Vector2(2.5f, -3)), 0.6f, 1.2f);
+		Assert.Matches("bt{7,9}\\.", seq);
+		int left = seq.IndexOf("bt") + 1;
+		Assert.Equal(trails[left], trails[left + 6]);
+		Assert.InRange(Numbers(trails[left], "pos=\\([-\\d.]+,([-\\d.]+)\\)")[0] - pos[left - 1].y, -0.3f, 0);
+	}
+
+	[Fact]
 	public void RewardedAdShowsOnlyWhenReadyAndRevivesOnce()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Harness.NewDataFolder());
