@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,6 +12,21 @@ using Xunit;
 /// </summary>
 static class Harness
 {
+	/// <summary>The menu's secret sequence of presses: it unlocks Mao and opens the stages.</summary>
+	public const string DebugCode = "tap \"Touch Screen\"\ntap \"Debug 1\"\ntap \"Debug 2\"\ntap \"Debug 1\"\ntap \"Debug 2\"\ntap \"Debug 3\"\ntap \"Debug 4\"\ntap \"Debug 3\"\n";
+
+	public static void WriteSave(string dataFolder, object data)
+	{
+		using (FileStream f = File.Create(Path.Combine(dataFolder, "save.dat")))
+			new BinaryFormatter().Serialize(f, data);
+	}
+
+	public static SaveData ReadSave(string dataFolder)
+	{
+		using (FileStream f = File.OpenRead(Path.Combine(dataFolder, "save.dat")))
+			return (SaveData)new BinaryFormatter().Deserialize(f);
+	}
+
 	public static string NewDataFolder()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

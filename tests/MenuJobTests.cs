@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,18 +23,6 @@ public class MenuJobTests
 		tap "Touch Screen"
 		""";
 
-	static void Write(string dir, object data)
-	{
-		using (FileStream f = File.Create(Path.Combine(dir, "save.dat")))
-			new BinaryFormatter().Serialize(f, data);
-	}
-
-	static SaveData Read(string dir)
-	{
-		using (FileStream f = File.OpenRead(Path.Combine(dir, "save.dat")))
-			return (SaveData)new BinaryFormatter().Deserialize(f);
-	}
-
 	static SaveData Fresh()
 	{
 		return new SaveData { optionData = new OptionData() };
@@ -46,7 +33,7 @@ public class MenuJobTests
 		string dir = Harness.NewDataFolder();
 		SaveData data = Fresh();
 		data.doneConversation.AddRange(new[] { "Conversation 1-1 shelter", "Conversation 1-1 preBattle" });
-		Write(dir, data);
+		Harness.WriteSave(dir, data);
 		if (tutorialDone)
 			File.WriteAllText(Path.Combine(dir, "playerprefs.txt"), "Tutorial=1\n");
 		return dir;
@@ -57,7 +44,7 @@ public class MenuJobTests
 	public void SaveIsReadAtBootRefusesForeignTypesAndKeepsWhatARunSaved()
 	{
 		string dir = Harness.NewDataFolder();
-		Write(dir, new Vector2(1, 2));
+		Harness.WriteSave(dir, new Vector2(1, 2));
 		string first = Harness.Play(dir, """
 			show Version
 			tap "Touch Screen"
@@ -78,7 +65,7 @@ public class MenuJobTests
 			""");
 		Assert.Contains("Unexpected type in save data: UnityEngine.Vector2", first);
 		Assert.Contains("Crystals text=\"0\"", first);
-		SaveData saved = Read(dir);
+		SaveData saved = Harness.ReadSave(dir);
 		Assert.Equal(new[] { "necta", "mikan" }, saved.unlockedCharacters);
 		Assert.False(string.IsNullOrEmpty(saved.lastVersion));
 		Assert.Contains("Version text=\"" + saved.lastVersion + "\"", first);
@@ -144,7 +131,7 @@ public class MenuJobTests
 		data.clearedStage = 1;
 		data.stageRecords.Add(new StageRecord { hiScore = new List<int> { 0, 900, 0 }, maxCombo = new List<int> { 0, 40, 0 } });
 		data.doneConversation.Add("Conversation 1-1 shelter");
-		Write(dir, data);
+		Harness.WriteSave(dir, data);
 		string played = Harness.Play(dir, """
 			tap "Touch Screen"
 			tap Play
@@ -164,7 +151,7 @@ public class MenuJobTests
 		Assert.Contains("Normal sprite=Difficulty On", played);
 		Assert.Contains("Stage 1-1\\n<color=#FFEB04>normal</color></size>\\n\\nHi-Score: 900\\nMax Combo: 40", played);
 		Assert.Contains("Scene: Main", played);
-		Assert.Equal(Difficulty.normal, Read(dir).selectedDifficulty);
+		Assert.Equal(Difficulty.normal, Harness.ReadSave(dir).selectedDifficulty);
 	}
 
 	/// <summary>Job 4: locked characters dark and not selectable; a skin previewed with price and bonus, bought, kept; too few crystals opens the shop.</summary>
@@ -174,7 +161,7 @@ public class MenuJobTests
 		string dir = Harness.NewDataFolder();
 		SaveData data = Fresh();
 		data.crystal = 200;
-		Write(dir, data);
+		Harness.WriteSave(dir, data);
 		string output = Harness.Play(dir, """
 			tap "Touch Screen"
 			tap Characters
@@ -214,7 +201,7 @@ public class MenuJobTests
 		Assert.Contains("Bonus text=\"Permanent Bonus:\\nAttack Speed +25%\\nHealth +1\"", output);
 		Assert.Contains("Shop Window alpha=1", output);
 		Assert.Contains("Potrait Character sprite=Necta Skin 1 color=(1,1,1,1)", output);
-		SaveData saved = Read(dir);
+		SaveData saved = Harness.ReadSave(dir);
 		Assert.Equal(new[] { "necta1" }, saved.unlockedSkins);
 		Assert.Equal(1, saved.charSkins["necta"]);
 		Assert.Equal(0, saved.crystal);
@@ -244,7 +231,7 @@ public class MenuJobTests
 		Assert.Equal(2, Regex.Matches(output, @"Price 100 text=""\$0\.99""(.*\n)*?.*Price 550 text=""\$4\.99""(.*\n)*?.*Price 1200 text=""\$9\.99""").Count);
 		Assert.DoesNotContain("text=\"Loading\"", output);
 		Assert.Contains("OnPurchaseFailed: FAIL. Product: 'crystal_100'", output);
-		Assert.Equal(0, Read(dir).crystal);
+		Assert.Equal(0, Harness.ReadSave(dir).crystal);
 		Assert.Contains("RestorePurchases FAIL. Not supported on this platform", output);
 	}
 
@@ -278,7 +265,7 @@ public class MenuJobTests
 		Assert.Same(buy, source.clip);
 		Assert.True(source.isPlaying);
 		Assert.Equal("650", shop.crystalText.text);
-		Assert.Equal(650, Read(dir).crystal);
+		Assert.Equal(650, Harness.ReadSave(dir).crystal);
 	}
 
 	/// <summary>Job 6: the code gives 250 crystals once, shown and saved; again "Code Used!", a wrong one "Code Invalid!".</summary>
@@ -305,7 +292,7 @@ public class MenuJobTests
 		Assert.Contains("Code input=\"Code Used!\"", output);
 		Assert.Contains("Code input=\"Code Invalid!\"", output);
 		Assert.DoesNotContain("Redeem Crystals text=\"500\"", output);
-		SaveData saved = Read(dir);
+		SaveData saved = Harness.ReadSave(dir);
 		Assert.Equal(250, saved.crystal);
 		Assert.Equal(new[] { "GUARDIAN250" }, saved.redeemedCodes);
 	}
@@ -318,7 +305,7 @@ public class MenuJobTests
 		SaveData data = Fresh();
 		data.optionData.audioVolume = new Dictionary<string, float> { { "music", 0.4f }, { "sfx", 0.6f } };
 		data.doneConversation.Add("Conversation 1-1 shelter");
-		Write(dir, data);
+		Harness.WriteSave(dir, data);
 		string output = Harness.Play(dir, """
 			tap "Touch Screen"
 			tap Options
@@ -340,7 +327,7 @@ public class MenuJobTests
 		Assert.Contains("clip=Menu Theme volume=0.2", output);
 		Assert.Contains("Normal Control sprite=Control Off", output);
 		Assert.Contains("Enhanced Control sprite=Control On", output);
-		SaveData saved = Read(dir);
+		SaveData saved = Harness.ReadSave(dir);
 		Assert.Empty(saved.doneConversation);
 		Assert.Equal(0.2f, saved.optionData.audioVolume["music"]);
 		Assert.Equal(0.5f, saved.optionData.audioVolume["sfx"]);

@@ -7,7 +7,6 @@ using Xunit;
 /// </summary>
 public class PlayJobTests
 {
-	const string Debug = "tap \"Touch Screen\"\ntap \"Debug 1\"\ntap \"Debug 2\"\ntap \"Debug 1\"\ntap \"Debug 2\"\ntap \"Debug 3\"\ntap \"Debug 4\"\ntap \"Debug 3\"\n";
 	const string Skin = "tap \"Redeem Code\"\ntype Code GUARDIAN250\ntap Redeem\ntap \"Redeem Back\"\ntap Characters\ntap \"Skin 2\"\ntap Buy\ntap Select\n";
 
 	static string Next(int lines)
@@ -86,7 +85,7 @@ public class PlayJobTests
 	[Fact]
 	public void StageStartsWithTheChosenStageCharacterAndSkin()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), Debug + Skin + "tap Play\ntap \"Stage 2\"\ntap Normal\ntap Start\nwait 3\nshow\nshow Player\nshow Hearts\nshow \"View Camera\"\nshow Map\nshow \"Cloud 1\"\nshow \"Stage 1-2(Clone)\"\n");
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + Skin + "tap Play\ntap \"Stage 2\"\ntap Normal\ntap Start\nwait 3\nshow\nshow Player\nshow Hearts\nshow \"View Camera\"\nshow Map\nshow \"Cloud 1\"\nshow \"Stage 1-2(Clone)\"\n");
 		Assert.Contains("Stage: Stage 1-2\\n<color=#FFEB04>normal</color>", Block(log, "show"));
 		Assert.Contains("Necta Skin 1(Clone)", Block(log, "show Player"));
 		Assert.Equal(4, Regex.Matches(Block(log, "show Hearts"), "Heart sprite").Count);
@@ -113,7 +112,7 @@ public class PlayJobTests
 	[Fact]
 	public void WeaponSetsFollowThePowerLevelAndLasersSpreadAndHit()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), Debug + "tap Characters\ntap Mikan\ntap Select\ntap Play\ntap \"Stage 5\"\ntap Start\nwait 3\nshow Player\nshow \"Power Bars\"\n"
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Characters\ntap Mikan\ntap Select\ntap Play\ntap \"Stage 5\"\ntap Start\nwait 3\nshow Player\nshow \"Power Bars\"\n"
 			+ "tap \"Power Up\"\nshow Player\nshow \"Power Bars\"\ntap \"Power Up\"\ntap \"Power Up\"\nshow Player\ntouch 0 0\nmove -1.2 0\nwait 2.5\nshow Score\n");
 		Assert.DoesNotContain("Level 1", Block(log, "show Player"));
 		Assert.Contains("Power Bar 2 sprite=none color=(1,1,1,1) fill=0", Block(log, "show \"Power Bars\""));
@@ -133,7 +132,7 @@ public class PlayJobTests
 	[Fact]
 	public void WavesPlayMirroredBundledAndForTheirDifficultyUntilTheStageCompletes()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), Debug + "tap Play\ntap \"Stage 5\"\ntap Start\nwait 3\ntouch 0 0\nmove -1.2 0\nwait 2.5\nshow \"Gunner(Clone)\"\nwait 25\nshow\ntap Menu\nwait 4\ntap \"Stage 4\"\ntap Start\nwait 5\nshow \"Bundle(Clone)\"\nshow \"Seq Hard Only(Clone)\"\nwait 30\nshow\n");
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 5\"\ntap Start\nwait 3\ntouch 0 0\nmove -1.2 0\nwait 2.5\nshow \"Gunner(Clone)\"\nwait 25\nshow\ntap Menu\nwait 4\ntap \"Stage 4\"\ntap Start\nwait 5\nshow \"Bundle(Clone)\"\nshow \"Seq Hard Only(Clone)\"\nwait 30\nshow\n");
 		Assert.Contains("Gunner(Clone) pos=(1.2,", Block(log, "show \"Gunner(Clone)\""));
 		Assert.Contains("Title: Stage Cleared!", Block(log, "show"));
 		string bundle = Block(log, "show \"Bundle(Clone)\"");
@@ -148,7 +147,7 @@ public class PlayJobTests
 	[Fact]
 	public void EnemiesDieWithScoreAndDropsAndHitsCostTheShipAHeart()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), Debug + "tap Play\ntap \"Stage 5\"\ntap Start\nwait 3\ntouch 0 0\nmove -1.2 7.5\nwait 1.8\nshow Score\nshow \"Power Bars\"\nwait 4\nshow Hearts\n");
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 5\"\ntap Start\nwait 3\ntouch 0 0\nmove -1.2 7.5\nwait 1.8\nshow Score\nshow \"Power Bars\"\nwait 4\nshow Hearts\n");
 		Assert.Contains("text=\"100\"", Block(log, "show Score"));
 		Assert.Contains("Power Bar 2 sprite=none color=(1,1,1,1) fill=0.25", Block(log, "show \"Power Bars\""));
 		Assert.Equal(2, Regex.Matches(Block(log, "show Hearts"), "Heart sprite").Count);
@@ -157,7 +156,7 @@ public class PlayJobTests
 	[Fact]
 	public void SkillPausesOnItsCutInThenActsForEachCharacter()
 	{
-		string necta = Harness.Play(Harness.NewDataFolder(), Debug + "tap Play\ntap \"Stage 7\"\ntap Start\nwait 7\nshow Score\ntap Skill\nshow \"Enemy Bullet(Clone)\"\nwait 0.5\nshow \"Enemy Bullet(Clone)\"\nshow Canvas\ntap Resume\nwait 0.5\nshow \"Enemy Bullet(Clone)\"\nshow Score\nwait 3\nshow Fade\n");
+		string necta = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 7\"\ntap Start\nwait 7\nshow Score\ntap Skill\nshow \"Enemy Bullet(Clone)\"\nwait 0.5\nshow \"Enemy Bullet(Clone)\"\nshow Canvas\ntap Resume\nwait 0.5\nshow \"Enemy Bullet(Clone)\"\nshow Score\nwait 3\nshow Fade\n");
 		Assert.Contains("text=\"0\"", Block(necta, "show Score"));
 		string bullet = Regex.Match(Block(necta, "show \"Enemy Bullet(Clone)\""), "pos=\\S+").Value;
 		Assert.Contains(bullet, Block(necta, "show \"Enemy Bullet(Clone)\"", 2));
@@ -167,12 +166,12 @@ public class PlayJobTests
 		Assert.Contains("no active object", Block(necta, "show \"Enemy Bullet(Clone)\"", 3));
 		Assert.Contains("text=\"150\"", Block(necta, "show Score", 2));
 		Assert.Contains("color=(0,0,0,0)", Block(necta, "show Fade"));
-		string mao = Harness.Play(Harness.NewDataFolder(), Debug + "tap Characters\ntap Mao\ntap Select\ntap Play\ntap \"Stage 7\"\ntap Start\nwait 7\nshow Score\ntap Skill\ntap Resume\ntouch 0 0\nmove -1.5 0\nwait 0.5\nshow \"Mao Skill(Clone)\"\nwait 1\nshow Score\nwait 4\nshow \"Mao Skill(Clone)\"\n");
+		string mao = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Characters\ntap Mao\ntap Select\ntap Play\ntap \"Stage 7\"\ntap Start\nwait 7\nshow Score\ntap Skill\ntap Resume\ntouch 0 0\nmove -1.5 0\nwait 0.5\nshow \"Mao Skill(Clone)\"\nwait 1\nshow Score\nwait 4\nshow \"Mao Skill(Clone)\"\n");
 		Assert.Contains("text=\"0\"", Block(mao, "show Score"));
 		Assert.Matches("Laser Impact pos=\\(-1.5,[3-9]", Block(mao, "show \"Mao Skill(Clone)\""));
 		Assert.Contains("text=\"150\"", Block(mao, "show Score", 2));
 		Assert.Contains("no active object", Block(mao, "show \"Mao Skill(Clone)\"", 2));
-		string mikan = Harness.Play(Harness.NewDataFolder(), Debug + "tap Characters\ntap Mikan\ntap Select\ntap Play\ntap \"Stage 7\"\ntap Start\nwait 7\ntap Skill\ntap Resume\nwait 0.1\nshow \"Mikan Missile(Clone)\"\nwait 1.2\nshow \"Mikan Explosion(Clone)\"\nwait 0.5\nshow \"Mikan Missile(Clone)\"\n");
+		string mikan = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Characters\ntap Mikan\ntap Select\ntap Play\ntap \"Stage 7\"\ntap Start\nwait 7\ntap Skill\ntap Resume\nwait 0.1\nshow \"Mikan Missile(Clone)\"\nwait 1.2\nshow \"Mikan Explosion(Clone)\"\nwait 0.5\nshow \"Mikan Missile(Clone)\"\n");
 		Assert.Contains("Mikan Missile(Clone) pos=", Block(mikan, "show \"Mikan Missile(Clone)\""));
 		Assert.Contains("Mikan Explosion(Clone) pos=", Block(mikan, "show \"Mikan Explosion(Clone)\""));
 		Assert.Contains("no active object", Block(mikan, "show \"Mikan Missile(Clone)\"", 2));

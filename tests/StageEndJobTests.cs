@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -15,7 +14,6 @@ using Xunit;
 /// </summary>
 public class StageEndJobTests
 {
-	const string DebugCode = "tap \"Touch Screen\"\ntap \"Debug 1\"\ntap \"Debug 2\"\ntap \"Debug 1\"\ntap \"Debug 2\"\ntap \"Debug 3\"\ntap \"Debug 4\"\ntap \"Debug 3\"\n";
 	const string Stage10 = "tap Play\ntap \"Stage 10\"\ntap Start\nwait 12\ntap Skip\nwait 2\n";
 	const string Corner = "touch 0 -3\nmove 2.5 -4.5\nwait 0.5\nrelease\n";
 
@@ -29,16 +27,10 @@ public class StageEndJobTests
 		return Regex.Matches(text, pattern).Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 	}
 
-	static SaveData ReadSave(string folder)
-	{
-		using (FileStream f = File.OpenRead(Path.Combine(folder, "save.dat")))
-			return (SaveData)new BinaryFormatter().Deserialize(f);
-	}
-
 	[Fact]
 	public void Job19BossComesDownFightsPhaseByPhaseAndCompletesTheStage()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), DebugCode + "wait 20\ntap Play\ntap \"Stage 10\"\ntap Start\nwait 5\nshow Warning\nshow \"Boss Body\"\nwait 7\nshow\ntap Skip\n"
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "wait 20\ntap Play\ntap \"Stage 10\"\ntap Start\nwait 5\nshow Warning\nshow \"Boss Body\"\nwait 7\nshow\ntap Skip\n"
 			+ Repeat("wait 0.5\nshow Boss\nshow \"View Camera\"\nshow \"Skill Pickup(Clone)\"\n", 32) + "show\ntap Skip\nwait 0.5\nshow \"Boss Body\"\n");
 		Assert.Contains("Title text=\"WARNING!\"", After(log, "show Warning")[0]);
 		Assert.Contains("Boss Body pos=(0,5.7)", log);
@@ -65,8 +57,7 @@ public class StageEndJobTests
 		for (int i = 0; i < 10; i++)
 			data.stageRecords.Add(new StageRecord { hiScore = new List<int> { 99999 }, maxCombo = new List<int> { 0 } });
 		data.doneConversation.AddRange(new[] { "Conversation 1-1 shelter", "Conversation 1-1 preBattle" });
-		using (FileStream f = File.Create(Path.Combine(folder, "save.dat")))
-			new BinaryFormatter().Serialize(f, data);
+		Harness.WriteSave(folder, data);
 		string log = Harness.Play(folder, "tap \"Touch Screen\"\n" + Stage10 + "wait 15\ntap Skip\nwait 6\nshow\ntap Next\nwait 3\nshow\ntap Skip\nwait 4\nshow\ntap \"Stage 1\"\ntap Start\nwait 30\nshow\ntap Next\nwait 3\nshow\n");
 		string[] shows = After(log, "show\n");
 		Assert.Matches("Title: Stage Cleared!\n.*Statistics: Score: \\d+\\\\n\\\\nCombo: 3\\\\n\\\\n:\\d+", shows[0]);
@@ -75,7 +66,7 @@ public class StageEndJobTests
 		Assert.Contains("Scene: Shelter\n  Name: Necta\n  Message: The first", shows[1]);
 		Assert.Contains("Hi-Score: 99999\\nMax Combo: 3", shows[2]);
 		Assert.Contains("Stage: Stage 1-2", shows[4]);
-		SaveData saved = ReadSave(folder);
+		SaveData saved = Harness.ReadSave(folder);
 		Assert.Equal(10, saved.clearedStage);
 		Assert.Contains("mao", saved.unlockedCharacters);
 		Assert.Equal(99999, saved.stageRecords[9].hiScore[0]);
@@ -87,7 +78,7 @@ public class StageEndJobTests
 	public void Job21GameOverCountsDownContinuesRevivesWithCrystalsAndEnds()
 	{
 		string revive = "wait 1.3\n" + Corner + "wait 10\n";
-		string log = Harness.Play(Harness.NewDataFolder(), "tap \"Touch Screen\"\ntap \"Redeem Code\"\ntype Code GUARDIAN250\ntap Redeem\ntap \"Redeem Back\"\n" + DebugCode + Stage10
+		string log = Harness.Play(Harness.NewDataFolder(), "tap \"Touch Screen\"\ntap \"Redeem Code\"\ntype Code GUARDIAN250\ntap Redeem\ntap \"Redeem Back\"\n" + Harness.DebugCode + Stage10
 			+ "tap Pause\nwait 1\nshow \"Layer 1\"\nwait 1\nshow \"Layer 1\"\ntap Resume\nwait 1\nshow \"Layer 1\"\n" + Corner + "wait 10\nshow \"Continue Window\"\nshow \"Layer 1\"\nwait 1\nshow \"Count Down\"\nshow \"Layer 1\"\n"
 			+ "tap Continue\n" + revive + "tap Continue\nwait 0.5\nshow Player\nshow Hearts\n" + revive + "tap Continue\n" + revive + "show \"Continue Window\"\ntap \"Use Crystal\"\n" + revive
 			+ "show \"Continue Window\"\ntap \"Use Crystal\"\nwait 8\nshow \"Game Over\"\n");
@@ -118,7 +109,7 @@ public class StageEndJobTests
 	public void Job22DebugMenuOnlyInDebugModeRaisesPowerAndMakesInvulnerable()
 	{
 		string plain = Harness.Play(Harness.NewDataFolder(), "tap \"Touch Screen\"\ntap Play\ntap Start\nwait 3\ntap Skip\nwait 1\ntap Dialog\nwait 5\nshow\n");
-		string log = Harness.Play(Harness.NewDataFolder(), DebugCode + Stage10 + "tap Invulnerable\n" + Corner + "wait 20\nshow Hearts\nshow \"Power Bars\"\ntap \"Power Up\"\nshow \"Power Bars\"\n");
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + Stage10 + "tap Invulnerable\n" + Corner + "wait 20\nshow Hearts\nshow \"Power Bars\"\ntap \"Power Up\"\nshow \"Power Bars\"\n");
 		Assert.Contains("Scene: Main", plain);
 		Assert.DoesNotContain("Power Up", plain);
 		Assert.DoesNotContain("Continue Window", log);
@@ -130,7 +121,7 @@ public class StageEndJobTests
 	[Fact]
 	public void Job23EffectsOfTheBossStage()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), DebugCode + Stage10 + Repeat("wait 0.1\nshow Background\nshow \"View Camera\"\nshow \"Rune Circle\"\nshow \"Big Explosion(Clone)\"\nshow \"Heart Formation(Clone)\"\n", 150));
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + Stage10 + Repeat("wait 0.1\nshow Background\nshow \"View Camera\"\nshow \"Rune Circle\"\nshow \"Big Explosion(Clone)\"\nshow \"Heart Formation(Clone)\"\n", 150));
 		float[] near = Numbers(log, "Layer 1 pos=\\(0,([-\\d.]+)\\)"), far = Numbers(log, "Layer 2 pos=\\(0,([-\\d.]+)\\)");
 		Assert.Equal(-0.06f, near[1] - near[0], 2);
 		Assert.Equal(-0.14f, far[1] - far[0], 2);
@@ -148,7 +139,7 @@ public class StageEndJobTests
 	public void Job23EffectsOfStages6And7()
 	{
 		string side = "tap Start\nwait 3\ntouch 0 -3\nmove 2.5 -3\nwait 0.5\nrelease\n";
-		string six = Harness.Play(Harness.NewDataFolder(), DebugCode + "tap Play\ntap \"Stage 6\"\n" + side + "tap Invulnerable\nwait 3\n" + Repeat("wait 0.25\nshow \"Stealth(Clone)\"\n", 60));
+		string six = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 6\"\n" + side + "tap Invulnerable\nwait 3\n" + Repeat("wait 0.25\nshow \"Stealth(Clone)\"\n", 60));
 		float[][] stealth = Regex.Matches(six, "Stealth\\(Clone\\) pos=\\(([-\\d.]+),([-\\d.]+)\\) sprite=Stealth color=\\(1,1,1,([-\\d.]+)\\)")
 			.Select(m => new[] { 1, 2, 3 }.Select(g => float.Parse(m.Groups[g].Value, CultureInfo.InvariantCulture)).ToArray()).ToArray();
 		Assert.True(stealth.Length > 20);
@@ -158,7 +149,7 @@ public class StageEndJobTests
 		Assert.Contains(stealth, s => s[2] > 1.45f);
 		Assert.Contains(stealth, s => s[1] < -6.5f);
 		Assert.Contains("no active object", After(six, "show \"Stealth").Last());
-		string seven = Harness.Play(Harness.NewDataFolder(), DebugCode + "tap Play\ntap \"Stage 7\"\n" + side + "wait 10\n" + Repeat("wait 0.05\nshow \"Enemy Trail Bullet(Clone)\"\nshow Trail\n", 70));
+		string seven = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 7\"\n" + side + "wait 10\n" + Repeat("wait 0.05\nshow \"Enemy Trail Bullet(Clone)\"\nshow Trail\n", 70));
 		string[] bullets = After(seven, "show \"Enemy Trail"), trails = After(seven, "show Trail");
 		Vector2[] pos = bullets.Select(b => Numbers(b, "Bullet\\(Clone\\) pos=\\(([-\\d.]+),").Zip(Numbers(b, "Bullet\\(Clone\\) pos=\\([-\\d.]+,([-\\d.]+)\\)"), (x, y) => new Vector2(x, y)).FirstOrDefault()).ToArray();
 		string seq = string.Concat(bullets.Select((b, i) => !b.Contains("no active") ? "b" : trails[i].Contains("no active") ? "." : "t"));
