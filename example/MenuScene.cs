@@ -20,7 +20,7 @@ static class MenuScene
 		Image bg = B.Image("Background", canvas, B.Sprite("Menu Background"));
 		bg.material = new Material("Hue Shift");
 		bg.gameObject.AddComponent<BackgroundHue>();
-		B.Text("Title", canvas, "Guardian Girls");
+		B.Text("Title", canvas, "Shoot-'em-up");
 		MenuController menu = B.Go("MenuController", canvas).AddComponent<MenuController>();
 		menu.versionText = B.Text("Version", canvas);
 		menu.backButtons = new List<Button>();

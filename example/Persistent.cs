@@ -20,7 +20,7 @@ static class Persistent
 		data.currentData = new SaveData { optionData = new OptionData() };
 		data.stages = Stages.Build();
 		data.stageDetails = Stages.Details();
-		data.code = "GUARDIAN250";
+		data.code = "CRYSTAL250";
 		data.difficultyColors = new[] { Color.green, Color.yellow, Color.red };
 		data.skinsBonus = new Dictionary<string, SkinStatBonus>
 		{

@@ -18,7 +18,7 @@ static class Program
 	static void Main(string[] args)
 	{
 		Application.version = "1.0.3";
-		Application.identifier = "com.example.guardiangirls";
+		Application.identifier = "com.example.shootemup";
 		UnityPurchasing.catalog = new Dictionary<string, string> { { "crystal_100", "$0.99" }, { "crystal_550", "$4.99" }, { "crystal_1200", "$9.99" } };
 		Engine.RegisterScene("Menu", MenuScene.Build);
 		Engine.RegisterScene("Shelter", StoryScenes.BuildShelter);

@@ -26,8 +26,8 @@ static class StoryScenes
 		pc.darkBG = Scenery("Dark Background", canvas);
 		pc.astralSpirits = Scenery("Astral Spirits", canvas);
 		pc.people = new[] { Scenery("People 1", canvas), Scenery("People 2", canvas), Scenery("People 3", canvas) };
-		pc.guardianGirls = Scenery("Guardian Girls", canvas);
-		B.Text("Title", pc.guardianGirls.transform, "Guardian Girls");
+		pc.guardianGirls = Scenery("Title Group", canvas);
+		B.Text("Title", pc.guardianGirls.transform, "Shoot-'em-up");
 		Conversation.Dialog[] lines = new Conversation.Dialog[11];
 		string[] text = { "Long ago the sky was calm.", "People lived under the clouds.", "They farmed and they sang.", "Then the storms changed.", "Dark shapes came down.",
 			"The people hid in fear.", "But the spirits answered.", "Another village cried out.", "Light gathered in the dark.", "The last village prayed.", "And the guardians woke." };

@@ -53,7 +53,7 @@ public class MenuJobTests
 			key Cancel
 			wait 1
 			tap "Redeem Code"
-			type Code GUARDIAN250
+			type Code CRYSTAL250
 			tap Redeem
 			key Cancel
 			wait 1
@@ -276,10 +276,10 @@ public class MenuJobTests
 		string output = Harness.Play(dir, """
 			tap "Touch Screen"
 			tap "Redeem Code"
-			type Code GUARDIAN250
+			type Code CRYSTAL250
 			tap Redeem
 			show "Redeem Window"
-			type Code GUARDIAN250
+			type Code CRYSTAL250
 			tap Redeem
 			show Code
 			type Code NOPE
@@ -294,7 +294,7 @@ public class MenuJobTests
 		Assert.DoesNotContain("Redeem Crystals text=\"500\"", output);
 		SaveData saved = Harness.ReadSave(dir);
 		Assert.Equal(250, saved.crystal);
-		Assert.Equal(new[] { "GUARDIAN250" }, saved.redeemedCodes);
+		Assert.Equal(new[] { "CRYSTAL250" }, saved.redeemedCodes);
 	}
 
 	/// <summary>Job 7: sliders start at the saved volumes and set them (the music follows), control buttons switch, Reset Story forgets, closing saves.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 /// </summary>
 public class PlayJobTests
 {
-	const string Skin = "tap \"Redeem Code\"\ntype Code GUARDIAN250\ntap Redeem\ntap \"Redeem Back\"\ntap Characters\ntap \"Skin 2\"\ntap Buy\ntap Select\n";
+	const string Skin = "tap \"Redeem Code\"\ntype Code CRYSTAL250\ntap Redeem\ntap \"Redeem Back\"\ntap Characters\ntap \"Skin 2\"\ntap Buy\ntap Select\n";
 
 	static string Next(int lines)
 	{
@@ -75,8 +75,8 @@ public class PlayJobTests
 		Assert.Contains("People 2", Block(log, "show Canvas", 3));
 		Assert.DoesNotContain("People 3", Block(log, "show Canvas", 3));
 		Assert.Contains("People 3", Block(log, "show Canvas", 4));
-		Assert.DoesNotContain("Guardian Girls", Block(log, "show Canvas", 4));
-		Assert.Contains("Title text=\"Guardian Girls\"", Block(log, "show Canvas", 5));
+		Assert.DoesNotContain("Title Group", Block(log, "show Canvas", 4));
+		Assert.Contains("Title text=\"Shoot-'em-up\"", Block(log, "show Canvas", 5));
 		string shelter = Block(log, "show");
 		Assert.Contains("Scene: Shelter", shelter);
 		Assert.Contains("Message: So this is the shelter.", shelter);

@@ -78,7 +78,7 @@ public class StageEndJobTests
 	public void Job21GameOverCountsDownContinuesRevivesWithCrystalsAndEnds()
 	{
 		string revive = "wait 1.3\n" + Corner + "wait 10\n";
-		string log = Harness.Play(Harness.NewDataFolder(), "tap \"Touch Screen\"\ntap \"Redeem Code\"\ntype Code GUARDIAN250\ntap Redeem\ntap \"Redeem Back\"\n" + Harness.DebugCode + Stage10
+		string log = Harness.Play(Harness.NewDataFolder(), "tap \"Touch Screen\"\ntap \"Redeem Code\"\ntype Code CRYSTAL250\ntap Redeem\ntap \"Redeem Back\"\n" + Harness.DebugCode + Stage10
 			+ "tap Pause\nwait 1\nshow \"Layer 1\"\nwait 1\nshow \"Layer 1\"\ntap Resume\nwait 1\nshow \"Layer 1\"\n" + Corner + "wait 10\nshow \"Continue Window\"\nshow \"Layer 1\"\nwait 1\nshow \"Count Down\"\nshow \"Layer 1\"\n"
 			+ "tap Continue\n" + revive + "tap Continue\nwait 0.5\nshow Player\nshow Hearts\n" + revive + "tap Continue\n" + revive + "show \"Continue Window\"\ntap \"Use Crystal\"\n" + revive
 			+ "show \"Continue Window\"\ntap \"Use Crystal\"\nwait 8\nshow \"Game Over\"\n");
