@@ -45,11 +45,6 @@ static class B
 		Field(target.GetType(), field).SetValue(target, value);
 	}
 
-	public static T Get<T>(object target, string field)
-	{
-		return (T)Field(target.GetType(), field).GetValue(target);
-	}
-
 	public static Sprite Sprite(string name)
 	{
 		if (!sprites.TryGetValue(name, out Sprite s))
