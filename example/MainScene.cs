@@ -119,6 +119,8 @@ static class MainScene
 		GameOverController goc = over.AddComponent<GameOverController>();
 		GameObject cont = B.Ui("Continue Window", over.transform);
 		goc.continueWindow = cont;
+		// A tap on the window hurries the countdown.
+		cont.AddComponent<Button>().onClick.AddListener(goc.DecCountDown);
 		goc.creditsText = B.Text("Credits", cont.transform);
 		goc.crystalLeft = B.Text("Crystal Left", cont.transform);
 		goc.countDownSlider = B.Ui("Count Down", cont.transform).AddComponent<Slider>();
@@ -275,6 +277,7 @@ static class MainScene
 		B.Set(b, "collisionEffect", hitEffect);
 		if (trail)
 		{
+			B.Set(mp, "rotateToDirection", true);
 			B.Go("Trail", go.transform).AddComponent<TrailRenderer>().time = 0.3f;
 			go.AddComponent<SaveTrail>();
 		}
@@ -385,12 +388,16 @@ static class MainScene
 		{
 			GameObject t = B.Go("Target " + (i + 1), mikanSkill.transform);
 			t.transform.localPosition = new Vector3(i - 1.5f, 3 - Mathf.Abs(i - 1.5f), 0);
-			t.AddComponent<TargetMovement>().speed = 10;
+			TargetMovement tm = t.AddComponent<TargetMovement>();
+			tm.speed = 20;
+			tm.wait = 1;
 		}
+		// Still speeding up when it reaches its target, so it waits there until the skill explodes it.
 		GameObject missile = B.SpriteObject("Mikan Missile");
 		MovePattern mp = missile.AddComponent<MovePattern>();
 		mp.rb = missile.AddComponent<Rigidbody2D>();
-		mp.speed = 10;
+		mp.speed = 4;
+		mp.accelerationSpeed = 12;
 		B.Set(mp, "thisAlliance", Alliance.player);
 		MissileMikan mm = missile.AddComponent<MissileMikan>();
 		mm.movePattern = mp;

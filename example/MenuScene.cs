@@ -49,7 +49,7 @@ static class MenuScene
 		Btn("Shop", panel.transform, shop.StartTransition);
 		Btn("Options", panel.transform, options.StartTransition);
 		Btn("Redeem Code", panel.transform, redeem.StartTransition);
-		Btn("Prologue", panel.transform, () => UIFunctions.GoToScene2("Prologue"));
+		Btn("Website", panel.transform, () => ui.OpenUrl("https://example.com/shoot-em-up"));
 		GameObject debug = B.Ui("Debug", panel.transform);
 		DebugMode dm = debug.AddComponent<DebugMode>();
 		dm.code = "1212343";
@@ -149,6 +149,9 @@ static class MenuScene
 		string[] names = { "Necta", "Mikan", "Mao", "Ghina" };
 		CharacterChoice[] choices = new CharacterChoice[4];
 		cs.characterButtons = new Button[4];
+		// The last unlocked character shown is the one kept when the window closes on a locked preview.
+		Button select = null;
+		string kept = names[0];
 		for (int i = 0; i < 4; i++)
 		{
 			string n = names[i];
@@ -161,7 +164,7 @@ static class MenuScene
 				skinIcons = new[] { B.Sprite(n + " Icon 0"), B.Sprite(n + " Icon 1") },
 				skins = new[] { B.Sprite(n + " Skin 0"), B.Sprite(n + " Skin 1") },
 			};
-			cs.characterButtons[i] = Btn(n, w, () => cs.SelectCharacter(n));
+			cs.characterButtons[i] = Btn(n, w, () => { cs.SelectCharacter(n); if (select.interactable) kept = n; });
 		}
 		B.Set(cs, "characterChoices", choices);
 		cs.skinButtons = new Button[2];
@@ -185,7 +188,8 @@ static class MenuScene
 		B.Set(cs, "skinBonusText", B.Text("Bonus", bonus.transform));
 		B.Set(cs, "crystalText", B.Text("Crystals", w));
 		Button back = w.GetChild(0).GetComponent<Button>();
-		B.Set(cs, "selectButton", Btn("Select", w, () => back.onClick.Invoke()));
+		back.onClick.AddListener(() => { if (!select.interactable) cs.SelectCharacter(kept); });
+		B.Set(cs, "selectButton", select = Btn("Select", w, () => back.onClick.Invoke()));
 		B.Set(cs, "skinPrices", new[] { 0, 200 });
 		B.Set(cs, "buySFX", B.Clip("Buy Skin"));
 		B.Set(cs, "shopWindow", shop);

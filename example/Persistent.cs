@@ -49,9 +49,11 @@ static class Persistent
 				L("Necta", "So this is the shelter."), L("Mikan", "Our new home."), L("Necta", "Then we guard it.", "Necta Smile"), L("Mikan", "Let's fly.")),
 			Talk("Conversation Temp Ending", "Menu",
 				L("Necta", "The first sky is free."), L("Mikan", "More skies wait."), L("Necta", "To be continued!", "Necta Smile"), L("Mikan", "Thanks for playing!")),
+			Talk("Conversation 1-3 shelter", "Prologue",
+				L("Mikan", "Do you know why we fly?"), L("Necta", "Tell me the old story."), L("Mikan", "Then listen.", "", "Mikan Smile")),
 		};
 		data.allConversations[0].bgm = B.Clip("Shelter Theme", 30);
-		data.allConversations[4].bgm = B.Clip("Shelter Theme", 30);
+		data.allConversations[4].bgm = data.allConversations[6].bgm = B.Clip("Shelter Theme", 30);
 		DialogUi(data.allConversations[0]);
 	}
 

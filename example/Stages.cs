@@ -116,7 +116,8 @@ static class Stages
 		stages[4] = Wave(B.Prefab("Stage 1-5"), gunners, 1, gunners, 1, glows, 4).gameObject;
 		stages[5] = Wave(B.Prefab("Stage 1-6"), homings, 1, stealths, 4).gameObject;
 		stages[6] = Wave(B.Prefab("Stage 1-7"), spinners, 1, bigs, 5).gameObject;
-		stages[7] = Wave(B.Prefab("Stage 1-8"), column, 1).gameObject;
+		// The stage's own waves outlast its spawner (9 s), so no spawned wave starts after the stage waits for its clear.
+		stages[7] = Wave(B.Prefab("Stage 1-8"), column, 1, dropL, 9).gameObject;
 		GameObject spawnerGo = B.Go("Spawner", stages[7].transform);
 		B.Set(spawnerGo.AddComponent<EnemySpawner>(), "enemySeq", new[] { randomA, randomB });
 		spawnerGo.AddComponent<DestroyBySeconds>().delay = 9;
@@ -143,6 +144,7 @@ static class Stages
 		b.colRadius = 0.1f;
 		if (withTrail)
 		{
+			B.Set(mp, "rotateToDirection", true);
 			BoxCollider2D c = go.AddComponent<BoxCollider2D>();
 			c.size = new Vector2(0.15f, 0.15f);
 			c.isTrigger = true;
@@ -248,10 +250,7 @@ static class Stages
 		body.AddComponent<Rigidbody2D>().isKinematic = true;
 		B.Sound(body, "Skill");
 		ShootHelper helper = body.AddComponent<ShootHelper>();
-		GameObject col = B.Go("Col", body.transform);
-		col.tag = "Enemy";
-		col.layer = MainScene.EnemyLayer;
-		BoxCollider2D box = col.AddComponent<BoxCollider2D>();
+		BoxCollider2D box = body.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(1.2f, 1);
 		box.isTrigger = true;
 		box.enabled = false;
@@ -289,7 +288,9 @@ static class Stages
 		{
 			Transform ph = B.Go("Phase " + (p + 1), boss).transform;
 			ph.localPosition = body.transform.localPosition;
-			BulletSpawner ring = Gun(B.Go("Ring Gun", ph), Spec(bullet, 2, 0, 1.2f - p * 0.2f, 10 + p * 2), new ShootSpec(true) { burstCount = 2 }, true);
+			// The last phase fires all its guns at once through the shoot helper; the others loop the ring and fire the aimed gun by its id.
+			bool all = p == 2;
+			BulletSpawner ring = Gun(B.Go("Ring Gun", ph), Spec(bullet, 2, all ? 1 : 0, 1.2f - p * 0.2f, 10 + p * 2), new ShootSpec(true) { burstCount = 2 }, !all);
 			ring.rotationSpeed = 3;
 			ring.enabled = true;
 			BulletSpawner aimed = Gun(B.Go("Aimed Gun", ph), Spec(bullet, 3.5f, 1, 0, 3, 30, 0, 2 + p, true), new ShootSpec(true), false);
@@ -298,7 +299,7 @@ static class Stages
 			DelayedFunction df = ph.gameObject.AddComponent<DelayedFunction>();
 			df.delay = 2;
 			df.loop = true;
-			df.functionToCall.AddPersistentListener(helper, "ShootID", 1);
+			df.functionToCall.AddPersistentListener(helper, all ? "Shoot" : "ShootID", all ? null : (object)1);
 			ph.gameObject.SetActive(false);
 			phases[p] = ph.gameObject;
 		}

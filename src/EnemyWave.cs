@@ -14,7 +14,7 @@ public class EnemyWave : MonoBehaviour {
     public float duration = 20;
     void Start () {
         BulletController.id = 0;
-        EnemySequence.count = 0;
+        if (!child) EnemySequence.count = 0;
         // Only the top-level wave waits for the pre-battle dialog to end. Nested waves start at
         // once.
         if (DataStorage.FindConversation(DialogTime.preBattle) && !child) {

@@ -17,8 +17,8 @@ public class PrologueController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Assignment replaces any earlier handler on the dialog system.
-        DialogSystem.instance.onNextDialog = OnNextDialog;
+        // Added beside the handlers already on the dialog system; OnDestroy removes it again.
+        DialogSystem.instance.onNextDialog += OnNextDialog;
         DialogSystem.instance.SetConversation(conversation);
     }
 

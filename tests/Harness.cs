@@ -27,6 +27,14 @@ static class Harness
 			return (SaveData)new BinaryFormatter().Deserialize(f);
 	}
 
+	/// <summary>Destroys every object that a test built in this process, so that none of it runs in a later test.</summary>
+	public static void DestroyBuiltObjects()
+	{
+		foreach (UnityEngine.GameObject root in UnityEngine.Engine.Roots)
+			if (root.transform != UnityEngine.Engine.PrefabRoot)
+				UnityEngine.Object.DestroyImmediate(root);
+	}
+
 	public static string NewDataFolder()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

@@ -10,8 +10,13 @@ using Xunit;
 /// <summary>
 /// The menu's jobs (1 to 10 of JOBS.md), each played through the start in a fresh process with its own data folder.
 /// </summary>
-public class MenuJobTests
+public class MenuJobTests : IDisposable
 {
+	public void Dispose()
+	{
+		Harness.DestroyBuiltObjects();
+	}
+
 	const string ToStageClearAndMenu = """
 		tap "Stage 1"
 		tap Start
@@ -91,6 +96,7 @@ public class MenuJobTests
 		string output = Harness.Play(Harness.NewDataFolder(), """
 			show Version
 			tap "Touch Screen"
+			tap Website
 			tap Options
 			key Cancel
 			wait 1
@@ -103,6 +109,7 @@ public class MenuJobTests
 			show
 			""");
 		Assert.Contains("Version text=\"1.0.3\"", output);
+		Assert.Contains("OpenURL: https://example.com/shoot-em-up", output);
 		Assert.Contains("! no active object \"Options Window\"", output);
 		Assert.Contains("! no active object \"Quit Window\"", output);
 		Assert.Contains("Question text=\"Quit the game?\"", output);
@@ -161,6 +168,7 @@ public class MenuJobTests
 		string dir = Harness.NewDataFolder();
 		SaveData data = Fresh();
 		data.crystal = 200;
+		data.doneConversation.AddRange(new[] { "Conversation 1-1 shelter", "Conversation 1-1 preBattle" });
 		Harness.WriteSave(dir, data);
 		string output = Harness.Play(dir, """
 			tap "Touch Screen"
@@ -192,6 +200,14 @@ public class MenuJobTests
 			tap Necta
 			wait 1
 			show "Necta Character"
+			tap Mikan
+			tap Ghina
+			key Cancel
+			wait 1
+			tap Play
+			tap Start
+			wait 3
+			show Player
 			""");
 		Assert.Contains("Potrait Character sprite=Mao Skin 0 color=(0,0,0,1)", output);
 		Assert.Contains("Select sprite=none color=(1,1,1,1) interactable=False", output);
@@ -201,6 +217,7 @@ public class MenuJobTests
 		Assert.Contains("Bonus text=\"Permanent Bonus:\\nAttack Speed +25%\\nHealth +1\"", output);
 		Assert.Contains("Shop Window alpha=1", output);
 		Assert.Contains("Potrait Character sprite=Necta Skin 1 color=(1,1,1,1)", output);
+		Assert.Contains("Mikan Skin 0(Clone)", output.Substring(output.IndexOf("> show Player")));
 		SaveData saved = Harness.ReadSave(dir);
 		Assert.Equal(new[] { "necta1" }, saved.unlockedSkins);
 		Assert.Equal(1, saved.charSkins["necta"]);

@@ -63,9 +63,11 @@ public class PlayJobTests
 	}
 
 	[Fact]
-	public void PrologueRevealsSceneryAndGoesToShelter()
+	public void PrologueInStage3StoryRevealsSceneryGoesOnToTheStageAndKeepsConversationsDone()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), Next(4) + "show Canvas\n" + Next(1) + "show Canvas\n" + Next(2) + "show Canvas\n" + Next(2) + "show Canvas\n" + Next(2) + "show Canvas\nwait 8\nshow\n", "Prologue");
+		string dir = Harness.NewDataFolder();
+		string log = Harness.Play(dir, Harness.DebugCode + "tap Play\ntap \"Stage 3\"\ntap Start\nwait 3\n" + Next(3) + "wait 3\n" + Next(4) + "show Canvas\n" + Next(1) + "show Canvas\n" + Next(2) + "show Canvas\n" + Next(2) + "show Canvas\n" + Next(2) + "show Canvas\nwait 8\nshow\n"
+			+ Next(4) + "wait 40\nshow\ntap Menu\nwait 4\ntap \"Stage 1\"\ntap Start\nwait 3\ntap Skip\nwait 1\ntap Dialog\nwait 3\ntap Skip\nwait 30\ntap Menu\nwait 4\ntap \"Stage 3\"\ntap Start\nwait 4\nshow\n");
 		Assert.DoesNotContain("Dark Background", Block(log, "show Canvas"));
 		string five = Block(log, "show Canvas", 2);
 		Assert.Contains("Dark Background", five);
@@ -80,6 +82,12 @@ public class PlayJobTests
 		string shelter = Block(log, "show");
 		Assert.Contains("Scene: Shelter", shelter);
 		Assert.Contains("Message: So this is the shelter.", shelter);
+		Assert.Contains("Stage: Stage 1-3", Block(log, "show", 2));
+		Assert.Contains("Title: Stage Cleared!", Block(log, "show", 2));
+		string again = Block(log, "show", 3);
+		Assert.Contains("Stage: Stage 1-3", again);
+		Assert.DoesNotContain("Message:", again);
+		Assert.Equal(new[] { "Conversation 1-3 shelter", "Conversation 1-1 shelter", "Conversation 1-1 preBattle" }, Harness.ReadSave(dir).doneConversation);
 	}
 
 	[Fact]
@@ -124,6 +132,8 @@ public class PlayJobTests
 		Assert.Contains("Laser pos=(-0.4,-3)", full);
 		Assert.Contains("Laser pos=(0.4,-3)", full);
 		Assert.Contains("text=\"100\"", Block(log, "show Score"));
+		string boss = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Characters\ntap Mikan\ntap Select\ntap Play\ntap \"Stage 10\"\ntap Start\nwait 12\ntap Skip\ntap \"Power Up\"\ntap \"Power Up\"\ntap \"Power Up\"\nwait 9\nshow Score\n");
+		Assert.True(int.Parse(Regex.Match(Block(boss, "show Score"), "text=\"(\\d+)\"").Groups[1].Value) >= 1000, boss);
 		string main = Harness.Play(Harness.NewDataFolder(), "wait 0.5\nshow \"Player Bullet(Clone)\"\nshow \"Trail Bullet(Clone)\"\n", "Main");
 		Assert.Matches("Player Bullet\\(Clone\\) pos=\\(0,[1-4]", main);
 		Assert.Contains("Trail Bullet(Clone) pos=", main);
@@ -142,6 +152,12 @@ public class PlayJobTests
 		Assert.Contains("no active object", Block(log, "show \"Seq Hard Only(Clone)\""));
 		Assert.Contains("Stage: Stage 1-4", Block(log, "show", 2));
 		Assert.Contains("Title: Stage Cleared!", Block(log, "show", 2));
+		string eight = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 8\"\ntap Start\nwait 2.6\ntap \"Power Up\"\ntap \"Power Up\"\ntap \"Power Up\"\n"
+			+ string.Concat(Enumerable.Repeat("wait 0.5\nshow \"Minion(Clone)\"\nshow \"Stage Cleared\"\n", 60)));
+		string seq = string.Concat(eight.Split("\n> ").Where(b => b.StartsWith("show \"")).Select(b => b.Contains("no active") ? "." : b.StartsWith("show \"Minion") ? "m" : "C"));
+		Assert.Contains("m", seq);
+		Assert.Contains("C", seq);
+		Assert.DoesNotContain("m", seq.Substring(seq.IndexOf('C')));
 	}
 
 	[Fact]
@@ -171,9 +187,10 @@ public class PlayJobTests
 		Assert.Matches("Laser Impact pos=\\(-1.5,[3-9]", Block(mao, "show \"Mao Skill(Clone)\""));
 		Assert.Contains("text=\"150\"", Block(mao, "show Score", 2));
 		Assert.Contains("no active object", Block(mao, "show \"Mao Skill(Clone)\"", 2));
-		string mikan = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Characters\ntap Mikan\ntap Select\ntap Play\ntap \"Stage 7\"\ntap Start\nwait 7\ntap Skill\ntap Resume\nwait 0.1\nshow \"Mikan Missile(Clone)\"\nwait 1.2\nshow \"Mikan Explosion(Clone)\"\nwait 0.5\nshow \"Mikan Missile(Clone)\"\n");
+		string mikan = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Characters\ntap Mikan\ntap Select\ntap Play\ntap \"Stage 7\"\ntap Start\nwait 7\ntap Skill\ntap Resume\nwait 0.1\nshow \"Mikan Missile(Clone)\"\nwait 1.2\nshow \"Mikan Explosion(Clone)\"\nwait 0.5\nshow \"Mikan Missile(Clone)\"\nshow Score\n");
 		Assert.Contains("Mikan Missile(Clone) pos=", Block(mikan, "show \"Mikan Missile(Clone)\""));
-		Assert.Contains("Mikan Explosion(Clone) pos=", Block(mikan, "show \"Mikan Explosion(Clone)\""));
+		Assert.Contains("Mikan Explosion(Clone) pos=(-1.5,1.5)", Block(mikan, "show \"Mikan Explosion(Clone)\""));
+		Assert.Contains("text=\"150\"", Block(mikan, "show Score"));
 		Assert.Contains("no active object", Block(mikan, "show \"Mikan Missile(Clone)\"", 2));
 	}
 }

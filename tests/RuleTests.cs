@@ -12,8 +12,13 @@ using Xunit;
 /// The rules that the jobs rest on, through the game's own classes in this process. Each test sets
 /// up the static state it reads, since the game keeps static state per process.
 /// </summary>
-public class RuleTests
+public class RuleTests : IDisposable
 {
+	public void Dispose()
+	{
+		Harness.DestroyBuiltObjects();
+	}
+
 	class Target : HitAble
 	{
 		public int deaths;

@@ -47,6 +47,9 @@ public class StageEndJobTests
 		Assert.Contains("Message: It is breaking apart!", end);
 		Assert.Contains("level complete", log);
 		Assert.Contains("no active object \"Boss Body\"", After(log, "show \"Boss Body\"").Last());
+		string third = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "wait 20\n" + Stage10 + "wait 10\nshow Boss\n" + Corner + "wait 2\nshow \"Bullets Parent\"\n");
+		Assert.Contains("Phase 3", After(third, "show Boss")[0]);
+		Assert.Contains(Numbers(After(third, "show \"Bullets Parent\"")[0], "Enemy Bullet\\(Clone\\) pos=\\([-\\d.]+,([-\\d.]+)\\)"), y => y > 3.2f);
 	}
 
 	[Fact]
@@ -79,7 +82,7 @@ public class StageEndJobTests
 	{
 		string revive = "wait 1.3\n" + Corner + "wait 10\n";
 		string log = Harness.Play(Harness.NewDataFolder(), "tap \"Touch Screen\"\ntap \"Redeem Code\"\ntype Code CRYSTAL250\ntap Redeem\ntap \"Redeem Back\"\n" + Harness.DebugCode + Stage10
-			+ "tap Pause\nwait 1\nshow \"Layer 1\"\nwait 1\nshow \"Layer 1\"\ntap Resume\nwait 1\nshow \"Layer 1\"\n" + Corner + "wait 10\nshow \"Continue Window\"\nshow \"Layer 1\"\nwait 1\nshow \"Count Down\"\nshow \"Layer 1\"\n"
+			+ "tap Pause\nwait 1\nshow \"Layer 1\"\nwait 1\nshow \"Layer 1\"\ntap Resume\nwait 1\nshow \"Layer 1\"\n" + Corner + "wait 10\nshow \"Continue Window\"\nshow \"Layer 1\"\nwait 1\nshow \"Count Down\"\nshow \"Layer 1\"\ntap \"Continue Window\"\nshow \"Count Down\"\n"
 			+ "tap Continue\n" + revive + "tap Continue\nwait 0.5\nshow Player\nshow Hearts\n" + revive + "tap Continue\n" + revive + "show \"Continue Window\"\ntap \"Use Crystal\"\n" + revive
 			+ "show \"Continue Window\"\ntap \"Use Crystal\"\nwait 8\nshow \"Game Over\"\n");
 		float[] layer = Numbers(log, "Layer 1 pos=\\(0,([-\\d.]+)\\)");
@@ -92,6 +95,7 @@ public class StageEndJobTests
 		Assert.DoesNotContain("Use Crystal", windows[0]);
 		float[] count = Numbers(log, "Count Down value=([\\d.]+)");
 		Assert.InRange(count[0] - count[1], 0.95f, 1.05f);
+		Assert.InRange(count[1] - count[2], 0.95f, 1.05f);
 		Assert.Contains("Player pos=(0,-4.", After(log, "show Player")[0]);
 		Assert.Equal(3, Regex.Matches(After(log, "show Hearts")[0], "Heart sprite").Count);
 		foreach (string w in windows.Skip(1))
@@ -154,7 +158,7 @@ public class StageEndJobTests
 		Vector2[] pos = bullets.Select(b => Numbers(b, "Bullet\\(Clone\\) pos=\\(([-\\d.]+),").Zip(Numbers(b, "Bullet\\(Clone\\) pos=\\([-\\d.]+,([-\\d.]+)\\)"), (x, y) => new Vector2(x, y)).FirstOrDefault()).ToArray();
 		string seq = string.Concat(bullets.Select((b, i) => !b.Contains("no active") ? "b" : trails[i].Contains("no active") ? "." : "t"));
 		int hit = Enumerable.Range(1, pos.Length - 1).First(i => seq[i - 1] == 'b' && seq[i] == 'b' && pos[i].y > pos[i - 1].y + 0.1f && pos[i - 1].y > -4) - 1;
-		Assert.InRange(Vector2.Distance(pos[hit], new Vector2(2.5f, -3)), 0.6f, 1.2f);
+		Assert.InRange(Vector2.Distance(pos[hit], new Vector2(2.5f, -3)), 0.25f, 0.5f);
 		Assert.Matches("bt{7,9}\\.", seq);
 		int left = seq.IndexOf("bt") + 1;
 		Assert.Equal(trails[left], trails[left + 6]);
@@ -190,9 +194,7 @@ public class StageEndJobTests
 		{
 			Advertisement.SetTestAd(false, ShowResult.Failed);
 			Engine.LoadFirstScene("Empty");
-			foreach (GameObject root in Engine.Roots)
-				if (root.transform != Engine.PrefabRoot)
-					UnityEngine.Object.DestroyImmediate(root);
+			Harness.DestroyBuiltObjects();
 			DataStorage.instance = null;
 			Time.timeScale = 1;
 		}
