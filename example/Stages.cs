@@ -32,7 +32,7 @@ static class Stages
 
 		// Enemies
 		EnemyController minion = Enemy("Minion", 2, 100, 1);
-		Gun(B.Go("Gun", minion.transform), Spec(bullet, 2, 0, 1.5f, 2, 120, 240), new ShootSpec(true) { loopDelay = 0.3f }, true);
+		Gun(B.Go("Gun", minion.transform), Spec(bullet, 2, 0, 1.5f, 2, 120, 180), new ShootSpec(true) { loopDelay = 0.3f }, true);
 		EnemyController gunner = Enemy("Gunner", 3, 200, 2.5f);
 		Gun(gunner.gameObject, Spec(bullet, 3, 1, 0, 1, 0, 0, 5, true), new ShootSpec(true) { streamCount = 2 }, false);
 		EnemyController glow = Enemy("Glow Minion", 2, 150, 1.2f);

@@ -106,12 +106,12 @@ public class BulletSpawner : MonoBehaviour, IWeapon {
 		shootSpec.Combine(difficulty, (int)GameController.selectedDifficulty-1);
 	}
 	void OnEnable () {
-		if (shootOnAwake) {
-			StartCoroutine("LoopingShoot");
-		}
 		// Rotation angles are measured from this time, so the pattern restarts its sweep each time
 		// the spawner is enabled.
 		startTime = Time.time;
+		if (shootOnAwake) {
+			StartCoroutine("LoopingShoot");
+		}
 	}
 	
 	public void StartShooting () {
@@ -170,7 +170,7 @@ public class BulletSpawner : MonoBehaviour, IWeapon {
 								// Odd periods reverse the sweep, so the angle ping-pongs across
 								// the range centred on zero. Example: range 60, angle 70 is period
 								// 1, giving 60 - 10 - 30 = 20.
-								if (Mathf.FloorToInt(angle / rotationRange) % 2 == 1) {
+								if (Mathf.FloorToInt(angle / rotationRange) % 2 != 0) {
 									angle = rotationRange - Mathf.Repeat(angle, rotationRange) - rotationRange / 2;
 								}
 								else {
@@ -186,9 +186,10 @@ public class BulletSpawner : MonoBehaviour, IWeapon {
 							// shooting.
 							angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg - 90;
 						}
-						// Bullets are spread evenly around the middle index; with burstCount 3 and
-						// width 90, offsets are -45, 0 and 45.
-						Shoot(Quaternion.Euler(0, 0, angle + shootSpec.burstWidth / Mathf.Clamp(shootSpec.burstCount-addBurst, 1, float.PositiveInfinity) * (shootSpec.flipBurst?-1:1) * (a - (shootSpec.burstCount/2)) + shootSpec.burstDirection) * Vector3.up, late, ii, a);
+						// Fan bullets are spread evenly around the middle; with width 90, burstCount 3
+						// gives offsets -45, 0 and 45, and burstCount 2 gives -45 and 45. A ring keeps
+						// a bullet on the aim direction.
+						Shoot(Quaternion.Euler(0, 0, angle + shootSpec.burstWidth / Mathf.Clamp(shootSpec.burstCount-addBurst, 1, float.PositiveInfinity) * (shootSpec.flipBurst?-1:1) * (a - (addBurst == 0 ? shootSpec.burstCount/2 : (shootSpec.burstCount-1)/2f)) + shootSpec.burstDirection) * Vector3.up, late, ii, a);
 						trueDelay = 0;
 						lastShoot = Time.time;
 					}
@@ -207,7 +208,9 @@ public class BulletSpawner : MonoBehaviour, IWeapon {
 			if (postLoop != null) {
 				postLoop();
 			}
+			// An endless loop with no positive delay waits a frame, so it cannot spin within one.
 			if (shootSpec.loopDelay > 0) yield return new WaitForSeconds(shootSpec.loopDelay);
+			else if (shootSpec.loopCount == 0 && shootSpec.streamDelay <= 0 && shootSpec.seqDelay <= 0) yield return null;
 			trueDelay += shootSpec.loopDelay;
 			count++;
 		}

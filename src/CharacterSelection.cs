@@ -110,7 +110,7 @@ public class CharacterSelection : MonoBehaviour {
 			nameText.text = _characterChoices[characterName].name;
 		}
 		// Switching to a different character replays the intro transitions and loads that
-		// character's saved skin; charSkins must hold an entry for every character.
+		// character's saved skin, or skin 0 when charSkins holds no entry for it.
 		if (characterName != DataStorage.currentCharacterName) {
 			for (int i = 0; i < skinButtons.Length; i++) {
 				skinButtons[i].GetComponent<Transition>().StartTransition();
@@ -121,7 +121,7 @@ public class CharacterSelection : MonoBehaviour {
 			else {
 				nameBG.GetComponent<Transition>().StartTransition();
 			}
-			selectedSkinIndex = DataStorage.instance.currentData.charSkins[characterName];
+			DataStorage.instance.currentData.charSkins.TryGetValue(characterName, out selectedSkinIndex);
 		}
 		character.characterObj.GetComponent<Transition>().StartTransition();
 		character.characterObj.transform.Find("Potrait Character").GetComponent<Image>().sprite = character.skins[selectedSkinIndex];

@@ -58,10 +58,13 @@ public class DataStorage : SerializedMonoBehaviour
 		get
 		{
 			SkinStatBonus skinStatBonus = new SkinStatBonus();
-			// Every unlocked skin must have a key in skinsBonus, or the indexer throws.
+			// An unlocked skin with no key in skinsBonus adds nothing.
 			foreach (string unlockedSkin in instance.currentData.unlockedSkins)
 			{
-				skinStatBonus += instance.skinsBonus[unlockedSkin];
+				if (instance.skinsBonus.ContainsKey(unlockedSkin))
+				{
+					skinStatBonus += instance.skinsBonus[unlockedSkin];
+				}
 			}
 			return skinStatBonus;
 		}

@@ -196,6 +196,7 @@ public class DialogSystem : MonoBehaviour
 		// Starting at -1 lets NextDialog advance to the first line.
 		dialogIndex = -1;
 		done = false;
+		skipped = false;
 		NextDialog();
 	}
 

@@ -9,7 +9,7 @@ public class DropDownAttribute : PropertyAttribute
 	/// <summary>
 	/// Stores the caller's array reference, not a copy.
 	/// </summary>
-	public DropDownAttribute(ref string[] options)
+	public DropDownAttribute(string[] options)
 	{
 		this.options = options;
 	}

@@ -160,7 +160,7 @@ public class GameController : MonoBehaviour {
                 stageRecord.maxCombo.Add(0);
             }
             stageRecord.hiScore[(int)selectedDifficulty] = Mathf.Max((int)score, stageRecord.hiScore[(int)selectedDifficulty]);
-            stageRecord.maxCombo[(int)selectedDifficulty] = Mathf.Max(combo, stageRecord.maxCombo[(int)selectedDifficulty]);
+            stageRecord.maxCombo[(int)selectedDifficulty] = Mathf.Max(maxCombo, stageRecord.maxCombo[(int)selectedDifficulty]);
             if (!DebugMode.activated) {
                 // Analytics levels are 1-based.
                 int level = selectedLevel + 1;

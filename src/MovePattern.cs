@@ -41,7 +41,7 @@ public class MovePattern : MonoBehaviour
 		startSpeed = speed;
 		// Advances the spawn position by how far it would have travelled in the late seconds
 		// already elapsed.
-		transform.Translate((Vector3)direction * speed * late);
+		transform.Translate((Vector3)direction * speed * late, Space.World);
 		if(initDirectTarget){
 			if(targets.Count>0){
 				speed = targets[0].speed;
@@ -61,7 +61,7 @@ public class MovePattern : MonoBehaviour
 			rotateSpeed = ((speed/4f)*3f)/Vector2.Distance((Vector2)transform.position,(Vector2)targets[0].transform.position) * Vector2.Angle(Vector2.up,(Vector2)targets[0].transform.position - (Vector2)transform.position)/60 * 5.25f;
 		}
 		if(targets.Count==0){
-			if(thisAlliance!=Alliance.player){
+			if(thisAlliance==Alliance.player){
 				StartCoroutine(CheckClosestEnemy());
 			}
 			// With no waypoints and no turning, physics carries the body at a fixed velocity

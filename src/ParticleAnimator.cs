@@ -18,6 +18,7 @@ public class ParticleAnimator : MonoBehaviour
 	{
 		// Restarts the system from time zero each time it is enabled.
 		particle.Simulate(0,true,true);
+		lastTime = Time.realtimeSinceStartup;
 		print("enable");
 	}
 

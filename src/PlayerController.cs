@@ -171,7 +171,7 @@ public class PlayerController : HitAble
             // must already be lowercase.
             if (characterChoices[i].name.ToLower() == DataStorage.currentCharacterName)
             {
-                for (int j = 0; j < transform.childCount; j++)
+                for (int j = transform.childCount - 1; j >= 0; j--)
                 {
                     // Every child except "Col" is removed so only the chosen character and its
                     // powers remain; Col keeps the collider.

@@ -42,6 +42,8 @@ public class PowerUp : MonoBehaviour
             GetComponent<SpriteRenderer>().enabled = false;
             //distribute reward
             PlayerController.instance.currentPowerLevel += powerPlus * (1 + GameController.instance.totalSkinBonus.powerUpRate);
+            PlayerController.instance.skillCharge += skillPlus;
+            GameController.score += scorePlus;
             GameController.instance.crystalObtained += crystalPlus;
             sound.Play("Buff");
         }

@@ -10,7 +10,7 @@ public class StealthEnemy : MonoBehaviour
     private void Update() {
         Vector2 dist = transform.position - PlayerController.instance.transform.position;
         foreach(SpriteRenderer s in rends) {
-            s.color = new Color(s.color.r, s.color.g, s.color.b, visibleRange - dist.magnitude / visibleRange);
+            s.color = new Color(s.color.r, s.color.g, s.color.b, (visibleRange - dist.magnitude) / visibleRange);
         }
     }
 }

@@ -10,7 +10,7 @@ public class TestRichText : MonoBehaviour {
         };
         abc += bca;
         abc -= bca;
-        abc();
+        if (abc != null) abc();
     }
     static System.Action bt;
     void Update()

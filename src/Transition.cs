@@ -173,28 +173,11 @@ public class Transition : MonoBehaviour {
 		StartCoroutine(playing);
 	}
 
-	public void OutTransition(bool activate, bool isParent)
-	{
-		if (isParent)
-		{
-			Transition[] transitions = GetComponentsInChildren<Transition>();
-			for (int i = 0; i < transitions.Length; ++i)
-			{
-				if (transitions[i] != this)
-				{
-					transitions[i].OutTransition(true, false);
-				}
-			}
-		}
-		playing = Play(true, activate);
-		StartCoroutine(playing);
-	}
-
 	/// <summary>
 	/// Setting loopCount to loop means the out animation doesn't bounce back in when loop is
-	/// positive.
+	/// positive. Children are killed and set the same way.
 	/// </summary>
-	public void OutTransition(bool activate)
+	public void OutTransition(bool activate, bool isParent)
 	{
 		loopCount = loop;
 		transform.DOKill(true);
@@ -206,6 +189,26 @@ public class Transition : MonoBehaviour {
 		{
 			image.DOKill(true);
 		}
+		if (isParent)
+		{
+			Transition[] transitions = GetComponentsInChildren<Transition>();
+			for (int i = 0; i < transitions.Length; ++i)
+			{
+				if (transitions[i] != this)
+				{
+					transitions[i].OutTransition(true, false);
+				}
+			}
+		}
+		// A running in transition stops, so its delayed tweens cannot fight the out tweens.
+		if (playing != null)
+			StopCoroutine(playing);
+		playing = Play(true, activate);
+		StartCoroutine(playing);
+	}
+
+	public void OutTransition(bool activate)
+	{
 		gameObject.SetActive(true);
 		OutTransition(activate, true);
 	}

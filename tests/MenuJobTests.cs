@@ -161,13 +161,14 @@ public class MenuJobTests : IDisposable
 		Assert.Equal(Difficulty.normal, Harness.ReadSave(dir).selectedDifficulty);
 	}
 
-	/// <summary>Job 4: locked characters dark and not selectable; a skin previewed with price and bonus, bought, kept; too few crystals opens the shop.</summary>
+	/// <summary>Job 4, from an older save without skins: locked characters dark and not selectable; a skin previewed with price and bonus, bought, kept; too few crystals opens the shop.</summary>
 	[Fact]
 	public void CharactersLockedSkinsPreviewedBoughtAndKept()
 	{
 		string dir = Harness.NewDataFolder();
 		SaveData data = Fresh();
 		data.crystal = 200;
+		data.charSkins = null;
 		data.doneConversation.AddRange(new[] { "Conversation 1-1 shelter", "Conversation 1-1 preBattle" });
 		Harness.WriteSave(dir, data);
 		string output = Harness.Play(dir, """

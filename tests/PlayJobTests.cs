@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -35,7 +36,8 @@ public class PlayJobTests
 	{
 		string dir = Harness.NewDataFolder();
 		string log = Harness.Play(dir, "tap \"Touch Screen\"\n" + Skin + "tap Play\ntap Start\nwait 3\nshow \"Dialog System\"\ntap Dialog\nwait 0.1\nshow Message\ntap Dialog\nwait 0.1\nshow Name\n"
-			+ Next(3) + "tap Dialog\nwait 0.1\ntap Dialog\nwait 1\nshow \"Dialog System\"\ntap Dialog\nwait 4\nshow\ntap Skip\nwait 0.5\nshow\nwait 15\n");
+			+ Next(3) + "tap Dialog\nwait 0.1\ntap Dialog\nwait 1\nshow \"Dialog System\"\ntap Dialog\nwait 4\nshow\ntap Skip\nwait 0.5\nshow\nwait 15\n"
+			+ "tap Menu\nwait 4\nkey Cancel\nwait 1\ntap Options\ntap \"Reset Story\"\nkey Cancel\nwait 1\ntap Play\ntap \"Stage 1\"\ntap Start\nwait 3\n" + Next(5) + "wait 1\ntap Dialog\nwait 3\ntap Skip\nwait 15\n");
 		string first = Block(log, "show \"Dialog System\"");
 		Assert.Contains("Name text=\"Necta\"", first);
 		Assert.Contains("Message text=\"Morning! <color=#ffffff00>", first);
@@ -56,6 +58,7 @@ public class PlayJobTests
 		Assert.Contains("conversation_complete: id=Conversation 1-1 preBattle, skip=True", After(log, "tap Skip"));
 		Assert.Contains("Stage: Stage 1-1", Block(log, "show", 2));
 		Assert.Contains("level complete", log);
+		Assert.Contains("conversation_complete: id=Conversation 1-1 shelter, skip=False", After(log, "tap \"Reset Story\""));
 		string again = Harness.Play(dir, "tap \"Touch Screen\"\ntap Play\ntap \"Stage 1\"\ntap Start\nwait 4\nshow\n");
 		Assert.DoesNotContain("Conversation 1-1 shelter", again);
 		Assert.Contains("Scene: Main", again);
@@ -137,6 +140,13 @@ public class PlayJobTests
 		string main = Harness.Play(Harness.NewDataFolder(), "wait 0.5\nshow \"Player Bullet(Clone)\"\nshow \"Trail Bullet(Clone)\"\n", "Main");
 		Assert.Matches("Player Bullet\\(Clone\\) pos=\\(0,[1-4]", main);
 		Assert.Contains("Trail Bullet(Clone) pos=", main);
+		string pairs = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 2\"\ntap Start\nwait 5\nshow \"Bullets Parent\"\ntap \"Power Up\"\ntap \"Power Up\"\ntap \"Power Up\"\nwait 1.5\nshow \"Bullets Parent\"\n");
+		Assert.Contains(Regex.Matches(Block(pairs, "show \"Bullets Parent\""), "Enemy Bullet\\(Clone\\) pos=\\([-\\d.]+,([-\\d.]+)\\)").GroupBy(m => m.Groups[1].Value), fan => fan.Count() == 2);
+		IGrouping<string, float>[] trails = Regex.Matches(Block(pairs, "show \"Bullets Parent\"", 2), "Trail Bullet\\(Clone\\) pos=\\(([-\\d.]+),([-\\d.]+)\\)")
+			.GroupBy(m => m.Groups[2].Value, m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+		Assert.True(trails.Length >= 3, pairs);
+		foreach (IGrouping<string, float> sweep in trails)
+			Assert.Equal(0.8f, sweep.Max() - sweep.Min(), 2);
 	}
 
 	[Fact]
@@ -163,9 +173,10 @@ public class PlayJobTests
 	[Fact]
 	public void EnemiesDieWithScoreAndDropsAndHitsCostTheShipAHeart()
 	{
-		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 5\"\ntap Start\nwait 3\ntouch 0 0\nmove -1.2 7.5\nwait 1.8\nshow Score\nshow \"Power Bars\"\nwait 4\nshow Hearts\n");
+		string log = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 5\"\ntap Start\nwait 3\ntouch 0 0\nmove -1.2 7.5\nwait 1.8\nshow Score\nshow \"Power Bars\"\ntap Skill\ntap Resume\nwait 1\nshow Cooldown\nwait 3\nshow Hearts\n");
 		Assert.Contains("text=\"100\"", Block(log, "show Score"));
 		Assert.Contains("Power Bar 2 sprite=none color=(1,1,1,1) fill=0.25", Block(log, "show \"Power Bars\""));
+		Assert.Matches("Cooldown sprite=none color=\\(1,1,1,1\\) fill=0\\.[45]\\d", Block(log, "show Cooldown"));
 		Assert.Equal(2, Regex.Matches(Block(log, "show Hearts"), "Heart sprite").Count);
 	}
 

@@ -138,6 +138,10 @@ public class RuleTests : IDisposable
 		SkinStatBonus total = new SkinStatBonus { health = 1, attackSpeed = 0.25f } + new SkinStatBonus { health = 2, skillCd = 0.5f };
 		Assert.Equal(3, total.health);
 		Assert.Equal("Attack Speed +25%\nHealth +3\nSkill Cd +50%", total.Description());
+		DataStorage storage = Storage();
+		storage.skinsBonus = new Dictionary<string, SkinStatBonus> { { "necta1", total } };
+		storage.currentData.unlockedSkins.AddRange(new[] { "necta1", "mao2" });
+		Assert.Equal(3, DataStorage.totalSkinBonus.health);
 	}
 
 	[Fact]

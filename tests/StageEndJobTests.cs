@@ -75,6 +75,9 @@ public class StageEndJobTests
 		Assert.Equal(99999, saved.stageRecords[9].hiScore[0]);
 		Assert.Equal(3, saved.stageRecords[9].maxCombo[0]);
 		Assert.Equal(Numbers(shows[0] + shows[3], ":(\\d+)\n").Sum(), saved.crystal);
+		string hit = Harness.NewDataFolder();
+		Assert.Contains("Combo: x0", Harness.Play(hit, Harness.DebugCode + "tap Play\ntap \"Stage 5\"\ntap Start\nwait 3\ntouch 0 0\nmove -1.2 7.5\nwait 30\nshow\n"));
+		Assert.Equal(1, Harness.ReadSave(hit).stageRecords[4].maxCombo[0]);
 	}
 
 	[Fact]
@@ -143,14 +146,14 @@ public class StageEndJobTests
 	public void Job23EffectsOfStages6And7()
 	{
 		string side = "tap Start\nwait 3\ntouch 0 -3\nmove 2.5 -3\nwait 0.5\nrelease\n";
-		string six = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 6\"\n" + side + "tap Invulnerable\nwait 3\n" + Repeat("wait 0.25\nshow \"Stealth(Clone)\"\n", 60));
+		string six = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 6\"\n" + side.Replace("2.5 -3", "1.5 -3") + "tap Invulnerable\nwait 3\n" + Repeat("wait 0.25\nshow \"Stealth(Clone)\"\n", 60));
 		float[][] stealth = Regex.Matches(six, "Stealth\\(Clone\\) pos=\\(([-\\d.]+),([-\\d.]+)\\) sprite=Stealth color=\\(1,1,1,([-\\d.]+)\\)")
 			.Select(m => new[] { 1, 2, 3 }.Select(g => float.Parse(m.Groups[g].Value, CultureInfo.InvariantCulture)).ToArray()).ToArray();
 		Assert.True(stealth.Length > 20);
 		foreach (float[] s in stealth)
-			Assert.Equal(2.5f - Vector2.Distance(new Vector2(s[0], s[1]), new Vector2(2.5f, -3)) / 2.5f, s[2], 0.03f);
+			Assert.Equal((2.5f - Vector2.Distance(new Vector2(s[0], s[1]), new Vector2(1.5f, -3))) / 2.5f, s[2], 0.03f);
 		Assert.Contains(stealth, s => s[2] < 0);
-		Assert.Contains(stealth, s => s[2] > 1.45f);
+		Assert.Contains(stealth, s => s[2] > 0.3f);
 		Assert.Contains(stealth, s => s[1] < -6.5f);
 		Assert.Contains("no active object", After(six, "show \"Stealth").Last());
 		string seven = Harness.Play(Harness.NewDataFolder(), Harness.DebugCode + "tap Play\ntap \"Stage 7\"\n" + side + "wait 10\n" + Repeat("wait 0.05\nshow \"Enemy Trail Bullet(Clone)\"\nshow Trail\n", 70));
