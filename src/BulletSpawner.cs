@@ -231,7 +231,7 @@ public class BulletSpawner : MonoBehaviour, IWeapon {
 		if (paused) {
 			return;
 		}
-		BulletController b = Instantiate(shootSpec.bullet, transform.position + Vector3.forward * shootSpec.bullet.transform.position.z, Quaternion.identity) as BulletController;
+		BulletController b = Instantiate(shootSpec.bullet, transform.position + Vector3.forward * shootSpec.bullet.transform.position.z, Quaternion.identity);
 		if (shootSpec.sfxName != string.Empty && sound != null) {
 			sound.Play(shootSpec.sfxName, false, false);
 		}

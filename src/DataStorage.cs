@@ -87,14 +87,14 @@ public class DataStorage : SerializedMonoBehaviour
 	private void Awake()
 	{
 		// The first instance wins; any later copy brought in by a scene reload destroys itself.
-		if ((UnityEngine.Object)instance == (UnityEngine.Object)null)
+		if (instance == null)
 		{
 			instance = this;
-			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			DontDestroyOnLoad(gameObject);
 			// The prefab field is replaced by its live instance, so later code toggles the spawned
 			// screen.
-			loadingScreen = UnityEngine.Object.Instantiate(loadingScreen);
-			UnityEngine.Object.DontDestroyOnLoad(loadingScreen);
+			loadingScreen = Instantiate(loadingScreen);
+			DontDestroyOnLoad(loadingScreen);
 			SceneManager.sceneLoaded += HideLoading;
 			loadingScreen.SetActive(false);
 			// With no save file, currentData keeps its serialized value, which the null check
@@ -109,7 +109,7 @@ public class DataStorage : SerializedMonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
@@ -117,11 +117,11 @@ public class DataStorage : SerializedMonoBehaviour
 	{
 		// The level number is split into two 1-based parts, so selectedLevel 13 with DialogTime X
 		// looks for "Conversation 2-4 X", compared without case.
-		Conversation conversation = Array.Find(instance.allConversations, (Conversation a) => string.Compare(((UnityEngine.Object)a).name, "Conversation " + (GameController.selectedLevel / 10 + 1).ToString() + "-" + (GameController.selectedLevel % 10 + 1).ToString() + " " + dialogTime, ignoreCase: true) == 0);
+		Conversation conversation = Array.Find(instance.allConversations, (Conversation a) => string.Compare(a.name, "Conversation " + (GameController.selectedLevel / 10 + 1).ToString() + "-" + (GameController.selectedLevel % 10 + 1).ToString() + " " + dialogTime, true) == 0);
 		// Conversations recorded in doneConversation are never replayed and yield false.
-		if ((UnityEngine.Object)conversation != (UnityEngine.Object)null && !instance.currentData.doneConversation.Contains(((UnityEngine.Object)conversation).name))
+		if (conversation != null && !instance.currentData.doneConversation.Contains(conversation.name))
 		{
-			headDialog = ((UnityEngine.Object)conversation).name;
+			headDialog = conversation.name;
 			if (play)
 			{
 				DialogSystem.instance.SetConversation(conversation);
@@ -131,12 +131,12 @@ public class DataStorage : SerializedMonoBehaviour
 		{
 			return false;
 		}
-		return (UnityEngine.Object)conversation != (UnityEngine.Object)null;
+		return conversation != null;
 	}
 
 	private void HideLoading(Scene scene, LoadSceneMode mode)
 	{
-		loadingScreen.SetActive(value: false);
+		loadingScreen.SetActive(false);
 	}
 
 	public void Save()
@@ -156,7 +156,7 @@ public class DataStorage : SerializedMonoBehaviour
 	{
 		if (File.Exists(Application.persistentDataPath + "/save.dat"))
 		{
-			UnityEngine.Debug.Log("loading");
+			Debug.Log("loading");
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
 			binaryFormatter.Binder = new SaveDataBinder();
 			FileStream fileStream = File.Open(Application.persistentDataPath + "/save.dat", FileMode.Open);

@@ -10,7 +10,7 @@ public class DebugMode : MonoBehaviour
 
 	private void Awake()
 	{
-		base.gameObject.SetActive(!activated);
+		gameObject.SetActive(!activated);
 	}
 
 	public void InputCode(string x)

@@ -8,7 +8,7 @@ public class DestroyByBounds : MonoBehaviour
 		// leaving the bounds.
 		if (!other.CompareTag("Player") && other.gameObject.activeSelf && other.bounds.size.y > 0.01f && other.bounds.size.x > 0.01f)
 		{
-			Object.Destroy(other.gameObject);
+			Destroy(other.gameObject);
 		}
 	}
 }

@@ -22,11 +22,11 @@ public class DestroyBySeconds : MonoBehaviour
 		yield return new WaitForSeconds(delay);
 		if (pooled)
 		{
-			ObjectPool.Destroys(base.gameObject);
+			ObjectPool.Destroys(gameObject);
 		}
 		else if (!deactivateOnly)
 		{
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		else
 		{
@@ -36,6 +36,6 @@ public class DestroyBySeconds : MonoBehaviour
 
 	private void Deactivate()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 }

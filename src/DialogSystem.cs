@@ -123,9 +123,9 @@ public class DialogSystem : MonoBehaviour
 
 	private void Awake()
 	{
-		if ((UnityEngine.Object)instance == (UnityEngine.Object)null)
+		if (instance == null)
 		{
-			UnityEngine.Object.DontDestroyOnLoad(this);
+			DontDestroyOnLoad(this);
 			allGroup = GetComponent<CanvasGroup>();
 			instance = this;
 			audioSource = GetComponent<AudioSource>();
@@ -134,33 +134,33 @@ public class DialogSystem : MonoBehaviour
 				baseImages[i].color = Color.clear;
 				expressionImages[i].color = Color.clear;
 			}
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
 	public void SetConversation(Conversation conversation)
 	{
 		print("set");
-		ShowDialog(state: true);
-		base.gameObject.SetActive(value: true);
+		ShowDialog(true);
+		gameObject.SetActive(true);
 		// Tags are lowercased in place on the shared asset.
 		for (int i = 0; i < conversation.tags.Count; i++)
 		{
 			conversation.tags[i] = conversation.tags[i].ToLower();
 		}
 		this.conversation = conversation;
-		AudioSource component = Camera.main.GetComponent<AudioSource>();
-		if ((UnityEngine.Object)conversation.bgm != (UnityEngine.Object)null)
+		AudioSource musicSource = Camera.main.GetComponent<AudioSource>();
+		if (conversation.bgm != null)
 		{
-			component.clip = conversation.bgm;
-			component.Play();
+			musicSource.clip = conversation.bgm;
+			musicSource.Play();
 		}
 		backgroundImage.sprite = conversation.background;
-		if ((UnityEngine.Object)backgroundImage.sprite == (UnityEngine.Object)null)
+		if (backgroundImage.sprite == null)
 		{
 			backgroundImage.color = Color.clear;
 		}
@@ -185,8 +185,8 @@ public class DialogSystem : MonoBehaviour
 			{
 				// A missing expression sprite maps to the empty key; two sprites with the same
 				// lowercased name throw on Add.
-				string text = ((!((UnityEngine.Object)conversation.listActor.actors[j].expressions[k] == (UnityEngine.Object)null)) ? ((UnityEngine.Object)conversation.listActor.actors[j].expressions[k]).name.ToLower() : string.Empty);
-				conversation.listActor.actors[j]._expressions.Add(text, conversation.listActor.actors[j].expressions[k]);
+				string expressionName = (conversation.listActor.actors[j].expressions[k] != null) ? conversation.listActor.actors[j].expressions[k].name.ToLower() : string.Empty;
+				conversation.listActor.actors[j]._expressions.Add(expressionName, conversation.listActor.actors[j].expressions[k]);
 			}
 		}
 		for (int l = 0; l < conversation.listActor.actors.Length; l++)
@@ -205,7 +205,7 @@ public class DialogSystem : MonoBehaviour
 		skip = false;
 		allGroup.blocksRaycasts = state;
 		allGroup.DOKill();
-		allGroup.DOFade((!state) ? 0 : 1, transitionDur);
+		allGroup.DOFade(state ? 1 : 0, transitionDur);
 	}
 
 	public void NextDialog()
@@ -223,7 +223,7 @@ public class DialogSystem : MonoBehaviour
 		// A hideAfter line first fades the box out; the next press advances. Index 0 never hides.
 		if (dialogIndex > 0 && dialogIndex < conversation.dialogs.Length && conversation.dialogs[dialogIndex].hideAfter && allGroup.alpha == 1f)
 		{
-			ShowDialog(state: false);
+			ShowDialog(false);
 			return;
 		}
 		dialogIndex++;
@@ -235,8 +235,8 @@ public class DialogSystem : MonoBehaviour
 		if (dialogIndex >= conversation.dialogs.Length)
 		{
 			done = true;
-			ShowDialog(state: false);
-			backgroundImage.gameObject.SetActive(value: false);
+			ShowDialog(false);
+			backgroundImage.gameObject.SetActive(false);
 			if (!DebugMode.activated)
 			{
 				print("sending event");
@@ -244,7 +244,7 @@ public class DialogSystem : MonoBehaviour
 				{
 					{
 						"id",
-						((UnityEngine.Object)conversation).name
+						conversation.name
 					},
 					{
 						"skip",
@@ -268,28 +268,28 @@ public class DialogSystem : MonoBehaviour
 			for (int i = 0; i < expressionImages.Length; i++)
 			{
 				// Set when the portrait in this slot is new, so it fades in from transparent.
-				bool flag = false;
+				bool fadeIn = false;
 				if (dialogIndex > 0)
 				{
 					if (i >= conversation.dialogs[dialogIndex - 1].allActors.Length || i >= conversation.dialogs[dialogIndex].allActors.Length)
 					{
-						flag = true;
+						fadeIn = true;
 					}
 					else if (conversation.dialogs[dialogIndex].allActors[i] != conversation.dialogs[dialogIndex - 1].allActors[i])
 					{
-						flag = true;
+						fadeIn = true;
 					}
 				}
 				else
 				{
-					flag = true;
+					fadeIn = true;
 				}
 				// Slots past this line's actor count fade out and never fade in.
 				if (i >= conversation.dialogs[dialogIndex].allActors.Length)
 				{
 					expressionImages[i].DOFade(0f, transitionDur);
 					baseImages[i].DOFade(0f, transitionDur);
-					flag = false;
+					fadeIn = false;
 				}
 				else
 				{
@@ -310,7 +310,7 @@ public class DialogSystem : MonoBehaviour
 					baseImages[i].sprite = conversation.listActor._actors[conversation.dialogs[dialogIndex].allActors[i].ToLower()].spriteBase[conversation.listActor._actors[conversation.dialogs[dialogIndex].allActors[i].ToLower()].baseIndex];
 					// With no base sprite, the expression sprite stands in so the slot is not
 					// blank.
-					if ((UnityEngine.Object)baseImages[i].sprite == (UnityEngine.Object)null)
+					if (baseImages[i].sprite == null)
 					{
 						baseImages[i].sprite = expressionImages[i].sprite;
 					}
@@ -332,7 +332,7 @@ public class DialogSystem : MonoBehaviour
 					}
 					baseImages[i].color = expressionImages[i].color;
 				}
-				if (flag)
+				if (fadeIn)
 				{
 					expressionImages[i].color = new Color(expressionImages[i].color.r, expressionImages[i].color.g, expressionImages[i].color.b, 0f);
 					expressionImages[i].DOFade(1f, transitionDur);
@@ -345,7 +345,7 @@ public class DialogSystem : MonoBehaviour
 			{
 				backgroundImage.transform.DOShakePosition(2f, 20f, 30, 90f);
 			}
-			if ((UnityEngine.Object)conversation.dialogs[dialogIndex].showImage != (UnityEngine.Object)null)
+			if (conversation.dialogs[dialogIndex].showImage != null)
 			{
 				showImage.DOFade(1f, 1f);
 				showImage.sprite = conversation.dialogs[dialogIndex].showImage;
@@ -387,7 +387,7 @@ public class DialogSystem : MonoBehaviour
 
 	private IEnumerator TypingMessage()
 	{
-		pressButton.SetActive(value: false);
+		pressButton.SetActive(false);
 		while (letterIndex < messageToType.Length)
 		{
 			// Text from letterIndex on is wrapped in a transparent colour tag, so layout stays
@@ -403,7 +403,7 @@ public class DialogSystem : MonoBehaviour
 			messageText.text = messageText.text.Replace("<color=#ffffff00>", string.Empty).Replace("</color>", string.Empty);
 			letterIndex++;
 		}
-		pressButton.SetActive(value: true);
+		pressButton.SetActive(true);
 		// Clearing this lets the next press advance.
 		typingCor = null;
 	}

@@ -30,6 +30,6 @@ public class DifficultySpecificObject : MonoBehaviour
 			active = hard;
 			break;
 		}
-		base.gameObject.SetActive(active);
+		gameObject.SetActive(active);
 	}
 }

@@ -35,10 +35,10 @@ public class EnemyBundle : MonoBehaviour
 				// flip it back.
 				item.position.x *= -1f;
 			}
-			EnemyController enemyController = Object.Instantiate(item.enemy, base.transform.position + item.position, item.enemy.transform.rotation, bundle.transform);
+			EnemyController enemyController = Instantiate(item.enemy, transform.position + item.position, item.enemy.transform.rotation, bundle.transform);
 			// Members move with the bundle, so their own movement and rigidbody are removed.
 			enemyController.movePattern.enabled = false;
-			Object.Destroy(enemyController.movePattern.rb);
+			Destroy(enemyController.movePattern.rb);
 		}
 	}
 }

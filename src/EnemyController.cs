@@ -58,7 +58,7 @@ public class EnemyController : HitAble
 		// Colliders held in inside deal their damage every physics step.
 		foreach (Damage value in inside.Values)
 		{
-			this.Damage(value.damageValue);
+			Damage(value.damageValue);
 		}
 	}
 
@@ -75,78 +75,78 @@ public class EnemyController : HitAble
 			{
 				PlayerController.instance.soundManager.Play("Enemy Kill", false, false);
 			}
-			float num = 0f;
+			float skillAmount = 0f;
 			// Spawns enough pickups to cover the amount, rounding up; with a prefab value of 0.5
 			// and skillPlus 1.2, three drop.
-			while (num < skillPlus)
+			while (skillAmount < skillPlus)
 			{
-				Object.Instantiate(GameController.instance.skillUpPref, base.transform.position, Quaternion.identity);
-				num += GameController.instance.skillUpPref.skillPlus;
+				Instantiate(GameController.instance.skillUpPref, transform.position, Quaternion.identity);
+				skillAmount += GameController.instance.skillUpPref.skillPlus;
 			}
-			float num2 = 0f;
-			while (num2 < powerPlus)
+			float powerAmount = 0f;
+			while (powerAmount < powerPlus)
 			{
-				Object.Instantiate(GameController.instance.powerUpPref, base.transform.position, Quaternion.identity);
-				num2 += GameController.instance.powerUpPref.powerPlus;
+				Instantiate(GameController.instance.powerUpPref, transform.position, Quaternion.identity);
+				powerAmount += GameController.instance.powerUpPref.powerPlus;
 			}
 			// Crystal chance is scaled by difficulty: with chance 0.4, easy gives 0.2 and hard
 			// 0.52.
-			float num3 = 1f;
+			float chanceScale = 1f;
 			switch (GameController.selectedDifficulty)
 			{
 			case Difficulty.easy:
-				num3 = 0.5f;
+				chanceScale = 0.5f;
 				break;
 			case Difficulty.normal:
-				num3 = 1f;
+				chanceScale = 1f;
 				break;
 			case Difficulty.hard:
-				num3 = 1.3f;
+				chanceScale = 1.3f;
 				break;
 			}
-			if (Random.Range(0f, 1f) <= crystalChance * num3)
+			if (Random.Range(0f, 1f) <= crystalChance * chanceScale)
 			{
-				Object.Instantiate(GameController.instance.CrystalDropPref, base.transform.position, Quaternion.identity);
+				Instantiate(GameController.instance.CrystalDropPref, transform.position, Quaternion.identity);
 			}
 			if (shootOnDie)
 			{
 				bulletSpawner.StartShooting();
 			}
 		}
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private void OnTriggerEnter2D(Collider2D other)
 	{
 		if (other.gameObject.CompareTag("Bullet/Player"))
 		{
-			Damage component = other.GetComponent<Damage>();
-			if ((bool)component)
+			Damage damage = other.GetComponent<Damage>();
+			if (damage)
 			{
 				// Skill hits kill non-boss enemies outright.
-				if (component.skill && !isBoss)
+				if (damage.skill && !isBoss)
 				{
-					this.Damage(health);
+					Damage(health);
 				}
 				else
 				{
-					this.Damage(component.damageValue);
+					Damage(damage.damageValue);
 				}
 				// Continuous damage is tracked only if the enemy survives; a collider entering
 				// twice throws on Add.
-				if (health > 0 && component.continous)
+				if (health > 0 && damage.continous)
 				{
-					inside.Add(other, component);
+					inside.Add(other, damage);
 					print("added");
 				}
 			}
 			else
 			{
-				this.Damage(1);
+				Damage(1);
 			}
 		}
 		// Shooting starts once the enemy enters the camera trigger.
-		if (other.gameObject.CompareTag("MainCamera") && (bool)bulletSpawner)
+		if (other.gameObject.CompareTag("MainCamera") && bulletSpawner)
 		{
 			bulletSpawner.enabled = true;
 		}

@@ -46,10 +46,10 @@ public class EnemySequence : MonoBehaviour
 				// transform.
 				targets[i].transform.Translate(-Vector3.right * targets[i].transform.position.x * 2f);
 			}
-			base.transform.Translate(-Vector3.right * base.transform.position.x * 2f);
-			moveAfterSpawn.x = 0f - moveAfterSpawn.x;
+			transform.Translate(-Vector3.right * transform.position.x * 2f);
+			moveAfterSpawn.x = -moveAfterSpawn.x;
 		}
-		startPos = base.transform.position;
+		startPos = transform.position;
 		StartCoroutine(Spawning());
 	}
 
@@ -62,15 +62,15 @@ public class EnemySequence : MonoBehaviour
 			{
 				// Spawn point is randomized within a box of spawnArea centred on the current
 				// position.
-				Vector2 randomArea = new Vector2(Random.Range((0f - spawnArea.x) / 2f, spawnArea.x / 2f), Random.Range((0f - spawnArea.y) / 2f, spawnArea.y / 2f));
-				MovePattern spawnedEnemy = Object.Instantiate(enemies[enemyID[i]], base.transform.position + (Vector3)randomArea, enemies[enemyID[i]].transform.rotation);
-				EnemyBundle component = spawnedEnemy.GetComponent<EnemyBundle>();
-				if ((bool)component)
+				Vector2 randomArea = new Vector2(Random.Range(-spawnArea.x / 2f, spawnArea.x / 2f), Random.Range(-spawnArea.y / 2f, spawnArea.y / 2f));
+				MovePattern spawnedEnemy = Instantiate(enemies[enemyID[i]], transform.position + (Vector3)randomArea, enemies[enemyID[i]].transform.rotation);
+				EnemyBundle bundle = spawnedEnemy.GetComponent<EnemyBundle>();
+				if (bundle)
 				{
-					component.mirror = mirror;
+					bundle.mirror = mirror;
 				}
 				// Targets are offset by how far this spawner has drifted since Start.
-				spawnedEnemy.targetOffset = base.transform.position - startPos;
+				spawnedEnemy.targetOffset = transform.position - startPos;
 				if (targets.Count > 0)
 				{
 					// Each enemy gets its own copy of the target list.
@@ -78,7 +78,7 @@ public class EnemySequence : MonoBehaviour
 				}
 				yield return new WaitForSeconds(delay);
 				// The spawner moves after each spawn, so later enemies appear further along.
-				base.transform.Translate(moveAfterSpawn);
+				transform.Translate(moveAfterSpawn);
 				i++;
 			}
 		}

@@ -27,7 +27,7 @@ public class EnemySpawner : MonoBehaviour
 	{
 		while (true)
 		{
-			EnemyWave spawnedSeq = Object.Instantiate(enemySeq[Random.Range(0, enemySeq.Length)]);
+			EnemyWave spawnedSeq = Instantiate(enemySeq[Random.Range(0, enemySeq.Length)]);
 			yield return new WaitForSeconds(spawnedSeq.duration);
 			print("seq name: " + spawnedSeq.name);
 		}

@@ -228,7 +228,7 @@ public class ObjectPool : MonoBehaviour
 			poolAbles.Add(inputPool[j].theObject.name,new List<GameObject>());
 			for (int i = 0; i < inputPool[j].startCount; i++)
 			{
-				GameObject obj = Instantiate(inputPool[j].theObject) as GameObject;
+				GameObject obj = Instantiate(inputPool[j].theObject);
 				poolAbles[inputPool[j].theObject.name].Add(obj);
 				obj.transform.SetParent(pooledObjects.transform);
 			}

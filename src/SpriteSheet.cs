@@ -61,7 +61,7 @@ public class SpriteSheet : MonoBehaviour {
         playing = true;
         i = animation.from;
         while (i <= animation.to) {
-            if ((bool)spriteRenderer)
+            if (spriteRenderer)
                 spriteRenderer.sprite = sprites[i];
             else
                 image.sprite = sprites[i];
