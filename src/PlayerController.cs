@@ -194,7 +194,7 @@ public class PlayerController : HitAble
                 {
                     charObj = characterChoices[i].characterObjs[0].gameObject;
                 }
-                GameObject temp = Instantiate(charObj, transform.position + charObj.transform.position, Quaternion.identity, transform);
+                Instantiate(charObj, transform.position + charObj.transform.position, Quaternion.identity, transform);
 
                 characterIndex = i;
                 

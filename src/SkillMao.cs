@@ -28,8 +28,8 @@ public class SkillMao : MonoBehaviour
         }).OnComplete(() => {
             laserImpact.SetActive(false);
         });
-        foreach (ParticleSystem ctx in particles) {
-            ParticleSystem.MainModule mainMod = ctx.main;
+        foreach (ParticleSystem particle in particles) {
+            ParticleSystem.MainModule mainMod = particle.main;
             mainMod.loop = true;
         }
         Invoke("SkillDone", duration);
@@ -44,8 +44,8 @@ public class SkillMao : MonoBehaviour
             col.size = new Vector2(laserWidth / 2f, col.size.y);
             col.offset = Vector2.zero;
         });
-        foreach (ParticleSystem ctx in particles) {
-            ParticleSystem.MainModule mainMod = ctx.main;
+        foreach (ParticleSystem particle in particles) {
+            ParticleSystem.MainModule mainMod = particle.main;
             mainMod.loop = false;
         }
     }

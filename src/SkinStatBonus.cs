@@ -26,9 +26,9 @@ public class SkinStatBonus
                 for (int i = name.Length - 1; i >= 0; i--) {
                     if (name[i] < 'a') name = name.Insert(i, " ");
                 }
-                char[] chrNam = name.ToCharArray();
-                chrNam[0] = char.ToUpper(chrNam[0]);
-                name = new string(chrNam);
+                char[] letters = name.ToCharArray();
+                letters[0] = char.ToUpper(letters[0]);
+                name = new string(letters);
 
                 var num = bonus.GetValue(this);
                 string unit = string.Empty;

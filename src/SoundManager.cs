@@ -39,8 +39,8 @@ public class SoundManager : SerializedMonoBehaviour {
             if (DataStorage.instance.currentData.optionData.audioVolume != null) {
                 audioVolume = DataStorage.instance.currentData.optionData.audioVolume;
             } else {
-                string[] sndam = System.Enum.GetNames(typeof(SoundType));
-                foreach (var item in sndam)
+                string[] soundTypes = System.Enum.GetNames(typeof(SoundType));
+                foreach (var item in soundTypes)
                 {
                     audioVolume.Add(item, 1f);
                 }
@@ -65,39 +65,39 @@ public class SoundManager : SerializedMonoBehaviour {
         }
     }
     public void Play(string clipName, bool repeat = false, bool ignoreWarning = false) {
-        foreach(var clp in soundClips) {
-            if (string.Compare(clp.name, clipName, true) == 0) {
-                if (clp.clip.Count == 0) {
+        foreach(var soundClip in soundClips) {
+            if (string.Compare(soundClip.name, clipName, true) == 0) {
+                if (soundClip.clip.Count == 0) {
                     if (!ignoreWarning) Debug.LogWarning("No clip found for '" + clipName);
                     return;
                 }
                 
-                if (clp.audioSource == null) {
+                if (soundClip.audioSource == null) {
                     GameObject s = new GameObject("Sound Source");
                     s.transform.position = transform.position;
-                    clp.audioSource = s.AddComponent<AudioSource>();
-                    clp.audioSource.volume = clp.volume * audioVolume[clp.soundType.ToString()];
-                    clp.audioSource.pitch = clp.pitch;
-                    AudioClip lastCl = clp.clip[Random.Range(0, clp.clip.Count)];
-                    clp.audioSource.clip = lastCl;
-                    clp.audioSource.Play();
-                    Destroy(s, lastCl.length / clp.audioSource.pitch);
-                    clp.audioSource = null;
+                    soundClip.audioSource = s.AddComponent<AudioSource>();
+                    soundClip.audioSource.volume = soundClip.volume * audioVolume[soundClip.soundType.ToString()];
+                    soundClip.audioSource.pitch = soundClip.pitch;
+                    AudioClip clip = soundClip.clip[Random.Range(0, soundClip.clip.Count)];
+                    soundClip.audioSource.clip = clip;
+                    soundClip.audioSource.Play();
+                    Destroy(s, clip.length / soundClip.audioSource.pitch);
+                    soundClip.audioSource = null;
                 }
                 else {
                     if (currentSound != null) {
-                        if (currentSound.name == clp.name || currentSound.uninterrupted) {
-                            if (clp.audioSource.isPlaying && !repeat) return;
+                        if (currentSound.name == soundClip.name || currentSound.uninterrupted) {
+                            if (soundClip.audioSource.isPlaying && !repeat) return;
                         }
                     }
-                    clp.audioSource.volume = clp.volume * audioVolume[clp.soundType.ToString()];
+                    soundClip.audioSource.volume = soundClip.volume * audioVolume[soundClip.soundType.ToString()];
 
-                    AudioClip cs = clp.clip[Random.Range(0, clp.clip.Count)];
-                    clp.audioSource.pitch = clp.pitch;
-                    clp.audioSource.clip = cs;
-                    clp.audioSource.Play();
+                    AudioClip clip = soundClip.clip[Random.Range(0, soundClip.clip.Count)];
+                    soundClip.audioSource.pitch = soundClip.pitch;
+                    soundClip.audioSource.clip = clip;
+                    soundClip.audioSource.Play();
                 }
-                currentSound = clp;
+                currentSound = soundClip;
                 return;   
             }
         }

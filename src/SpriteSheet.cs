@@ -37,7 +37,7 @@ public class SpriteSheet : MonoBehaviour {
     private void Update() {
     }
     public void Play(string animationName = "", bool loop = false, float speed = 1f) {
-        bool played2 = false;
+        bool found = false;
         if (played != null) StopCoroutine(played);
 
         if (animationName == string.Empty) {
@@ -51,10 +51,10 @@ public class SpriteSheet : MonoBehaviour {
                 if (string.Compare(a.name, animationName, true) == 0) {
                     played = Playing(a, loop, speed);
                     StartCoroutine(played);
-                    played2 = true;
+                    found = true;
                 }
             }
-            if (!played2) Debug.LogError("animation " + animationName + " not found!");
+            if (!found) Debug.LogError("animation " + animationName + " not found!");
         }
     }
     private IEnumerator Playing(AnimateSheet animation, bool loop, float speed) {
